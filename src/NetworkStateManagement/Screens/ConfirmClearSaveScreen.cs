@@ -1,0 +1,40 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+
+namespace NetworkStateManagement.Screens
+{
+    /// <summary>
+    /// Asks the user to confirm clearing all data from the current save slot.
+    /// </summary>
+    internal class ConfirmClearSaveScreen : ConfirmExitScreen
+    {
+        public ConfirmClearSaveScreen()
+        {
+            prompt = "Are you sure you want to clear all the data from this save slot?";
+        }
+
+        /// <summary>
+        /// Resets the save slot fields one by one; any new per-slot field in FCOptions must be
+        /// cleared here too.
+        /// </summary>
+        protected override void yes_Selected(object sender, PlayerIndexEventArgs e)
+        {
+            FCOptions.HasSeenOvertake = false;
+            FCOptions.HasSeenVanquish = false;
+            FCOptions.Name = "";
+            FCOptions.PlayerColor = global::Influence.Flock.baseColor;
+            FCOptions.PlayerInsignia = 0;
+            FCOptions.ResetTime();
+            FCOptions.BoidsOvertaken = 0;
+            FCOptions.BoidsWon = 0;
+            // The win and loss counters take uint, so a typed zero is used.
+            uint zero = 0;
+            FCOptions.MultiWins = zero;
+            FCOptions.MultiLosses = zero;
+            FCOptions.SingleWins = zero;
+            FCOptions.SingleLosses = zero;
+            // Only closes this popup; it does not exit the game as the base yes does.
+            ExitScreen();
+        }
+    }
+}

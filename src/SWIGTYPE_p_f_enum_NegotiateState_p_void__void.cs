@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Opaque holder for a native callback pointer; the handle is fixed at construction and never
+/// changes.
+/// </summary>
+public class SWIGTYPE_p_f_enum_NegotiateState_p_void__void {
+  private HandleRef swigCPtr;
+
+  internal SWIGTYPE_p_f_enum_NegotiateState_p_void__void(IntPtr cPtr, bool futureUse) {
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  protected SWIGTYPE_p_f_enum_NegotiateState_p_void__void() {
+    swigCPtr = new HandleRef(null, IntPtr.Zero);
+  }
+
+  internal static HandleRef getCPtr(SWIGTYPE_p_f_enum_NegotiateState_p_void__void obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+}

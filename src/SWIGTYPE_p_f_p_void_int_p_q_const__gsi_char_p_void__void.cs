@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Opaque wrapper for a native function pointer. It can only be handed back to native code, never
+/// called from managed code, and a null object becomes a zero handle.
+/// </summary>
+public class SWIGTYPE_p_f_p_void_int_p_q_const__gsi_char_p_void__void {
+  private HandleRef swigCPtr;
+
+  internal SWIGTYPE_p_f_p_void_int_p_q_const__gsi_char_p_void__void(IntPtr cPtr, bool futureUse) {
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  protected SWIGTYPE_p_f_p_void_int_p_q_const__gsi_char_p_void__void() {
+    swigCPtr = new HandleRef(null, IntPtr.Zero);
+  }
+
+  internal static HandleRef getCPtr(SWIGTYPE_p_f_p_void_int_p_q_const__gsi_char_p_void__void obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+}
