@@ -7,18 +7,6 @@ using ICELandaLib;
 
 namespace IndieCity
 {
-    // This delegate is used for asynchronous leaderboard page requests. You supply a function
-    // of this type to perform any custom processing that will be needed when the page is
-    // eventually loaded from the backend.
-    public delegate void ICCLeaderboardPageLoadDelegate(bool success);
-
-    // This delegate is used for session-related notifications, such as session start/end.
-    public delegate void ICCNotificationDelegate();
-
-    // This delegate is used when the session is terminated for some reason. The argument
-    // describes the reason for the termination.
-    public delegate void ICCSessionEndDelegate(IndieCityComponent.SessionEndReason reason);
-
     // The IndieCityComponent manages the control and presentation of achievements and leaderboards.
     // It's responsible for setting up the Indiecity session, and deals with the details of that
     // so other parts of the game don't need to worry about them. Once an IndieCityComponent object's

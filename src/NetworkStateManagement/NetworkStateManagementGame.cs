@@ -7,6 +7,7 @@ using NetworkStateManagement.Achievements;
 using NetworkStateManagement.IndieCity;
 using Influence;
 using System.Windows.Forms;
+using MessageBox = System.Windows.Forms.MessageBox;
 
 namespace NetworkStateManagement
 {
@@ -49,6 +50,8 @@ namespace NetworkStateManagement
             graphics.PreferredBackBufferWidth = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width;
             graphics.PreferredBackBufferHeight = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height;
             graphics.PreferMultiSampling = true;
+            // Mesa under Xvfb offers 4 samples; MonoGame would ask SDL for 32 and fail.
+            graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             graphics.IsFullScreen = true;
             try
             {

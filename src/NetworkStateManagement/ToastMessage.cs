@@ -3,13 +3,10 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using NetworkStateManagement.Screens;
 using Microsoft.Xna.Framework.Net;
-using FCRSimulation;
-using FCInput;
 
 using TextDrawer;
 #endregion

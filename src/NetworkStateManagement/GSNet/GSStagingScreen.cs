@@ -230,7 +230,7 @@ namespace NetworkStateManagement.GSNet
             {
                 AchievementManager.SetUnlocked(AchievementManager.Achievement.Socialite, true, ScreenManager.Game);
             }
-            tinyFont = content.Load<SpriteFont>("tinyFont");
+            tinyFont = content.Load<SpriteFont>("tinyfont");
             base.LoadContent();
         }
 

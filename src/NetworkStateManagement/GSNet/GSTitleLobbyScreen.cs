@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using NetworkStateManagement.Screens;
-using MSGamer = Microsoft.Xna.Framework.GamerServices.Gamer;
 using NetworkStateManagement.Influence;
 using NetworkStateManagement.Lidgren;
 
@@ -142,9 +141,9 @@ namespace NetworkStateManagement.GSNet
             dot = content.Load<Texture2D>("dot");
             slider = content.Load<Texture2D>("scroller");
 
-            smallFont = content.Load<SpriteFont>("descFont");
+            smallFont = content.Load<SpriteFont>("descfont");
 
-            tinyFont = content.Load<SpriteFont>("tinyFont");
+            tinyFont = content.Load<SpriteFont>("tinyfont");
 
             base.LoadContent();
         }

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Lidgren.Network;
-using NetworkStateManagement.Exceptions;
 using NetworkStateManagement.Influence;
 using NetworkStateManagement.Screens;
 

@@ -126,7 +126,7 @@ namespace NetworkStateManagement.Screens
             {
                 BoidInfo info = sampleFlock.GetBoidInfo(i);
                 info.Team = 0;
-                sampleFlock.SetBoidInfo(i, info);
+                sampleFlock.SetBoidInfo(i, info, null);
             }
             sentSalutation = false;
         }
@@ -397,12 +397,12 @@ namespace NetworkStateManagement.Screens
                     // Setting team -1 and then 0 makes the boid take up the colours and ship just
                     // set on settingsForSampleBoid.
                     info.Team = -1;
-                    sampleFlock.SetBoidInfo(i, info);
+                    sampleFlock.SetBoidInfo(i, info, null);
                     info.Team = 0;
-                    sampleFlock.SetBoidInfo(i, info);
+                    sampleFlock.SetBoidInfo(i, info, null);
                 }
                 
-                sampleFlock.Update(elapsed);
+                sampleFlock.Update(elapsed, null);
                 sampleFlock.DrawTrails(newTrails);
                 newTrails.Update(gameTime);
 
@@ -410,7 +410,7 @@ namespace NetworkStateManagement.Screens
                 {
                     //if connected send the setting salutation
                     if (!sentSalutation && ((LidgrenClientANL)networkSession).Client.ServerConnection != null &&
-                        ((LidgrenClientANL)networkSession).Client.ServerConnection.Status == Lidgren.Network.NetConnectionStatus.Connected)
+                        ((LidgrenClientANL)networkSession).Client.ServerConnection.Status == global::Lidgren.Network.NetConnectionStatus.Connected)
                     {
                         AbstractDataBuffer buf = networkSession.GetOutBuffer();
                         buf.Write((byte)(MessageType.PCColorSalutation));

@@ -14,6 +14,8 @@ using IndieCity;
 using System.IO;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
+using Matrix = Microsoft.Xna.Framework.Matrix;
+using FillMode = System.Drawing.Drawing2D.FillMode;
 using NetworkStateManagement.Influence;
 using NetworkStateManagement.Achievements;
 

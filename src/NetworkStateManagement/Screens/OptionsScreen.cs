@@ -351,7 +351,7 @@ namespace NetworkStateManagement.Screens
             if (valueHighlighted)
                 spriteBatch.Draw(dot, valueBox, (FCOptions.DarkBG ? Color.White : Color.Black) * .2f);
 
-            Influence.Util.DrawRect(spriteBatch, dot, valueBox, 2, valueSelected ? Color.White : color);
+            global::Influence.Util.DrawRect(spriteBatch, dot, valueBox, 2, valueSelected ? Color.White : color);
 
             spriteBatch.DrawString(font, GetValueString(Value), new Vector2(valueBox.X + 5, valueBox.Center.Y - font.LineSpacing / 2), valueSelected ? Color.White : color);
         }

@@ -95,7 +95,7 @@ namespace NetworkStateManagement.Screens
                     flock = new Flock(true, settings, seed);
                     flock.AddGreyBoids(settings.NeutralCount);
                     //we're making random boids right off
-                    flock.AddColoredBoids(settings.PlayerCount);
+                    flock.AddColoredBoids(settings.PlayerCount, null);
 
                     for (int i = 0; i < teamInfo.Count; i++)
                     {
