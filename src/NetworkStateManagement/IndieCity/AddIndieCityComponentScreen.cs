@@ -1,0 +1,7 @@
+// Skeleton
+namespace NetworkStateManagement.IndieCity
+{
+    class AddIndieCityComponentScreen : GameScreen
+    {
+    }
+}

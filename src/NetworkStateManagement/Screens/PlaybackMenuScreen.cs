@@ -1,0 +1,8 @@
+// Skeleton
+namespace NetworkStateManagement.Screens
+{
+    internal class PlaybackMenuScreen : MenuScreen
+    {
+        public PlaybackMenuScreen() : base("songs") { }
+    }
+}

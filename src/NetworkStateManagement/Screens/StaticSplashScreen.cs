@@ -1,0 +1,8 @@
+// Skeleton
+namespace NetworkStateManagement.Screens
+{
+    class StaticSplashScreen : GameScreen
+    {
+        public StaticSplashScreen(string texture, bool first = false) { }
+    }
+}
