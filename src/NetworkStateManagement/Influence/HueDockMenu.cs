@@ -1,14 +1,62 @@
-// Skeleton
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace NetworkStateManagement.Influence
 {
-    internal class HueDockMenu : DockMenu
+    /// <summary>
+    /// A dock of HueDockMenuItems, one per hue. Hues switched off with SetActive are drawn grey
+    /// and can't be chosen.
+    /// </summary>
+    class HueDockMenu : DockMenu
     {
-        public HueDockMenu(Rectangle area, int initialIndex) : base(area, initialIndex, null, null) { }
-        public float Width { get { return 0; } }
-        public void SetSelected(int index) { Select(index); }
-        public void SetActive(int index, bool active) { }
-        public void ConfirmActive() { }
+        float width;
+
+        public HueDockMenu(Rectangle area, int initialIndex)
+            : base(area, initialIndex, null, null)
+        {
+            width = area.Width;
+        }
+
+        /// <summary>
+        /// The width of the dock, which its items share.
+        /// </summary>
+        public float Width { get { return width; } }
+
+        public void SetSelected(int index)
+        {
+            Select(index);
+        }
+
+        public void SetActive(int index, bool active)
+        {
+            ((HueDockMenuItem)_items[index]).Active = active;
+        }
+
+        /// <summary>
+        /// Moves the choice off a hue that is no longer active, to the nearest active one.
+        /// </summary>
+        public void ConfirmActive()
+        {
+            for (int step = 0; step < Count && !IsActive(SelectedIndex); step++)
+            {
+                if (IsActive(SelectedIndex + step))
+                    Select(SelectedIndex + step);
+                else if (IsActive(SelectedIndex - step))
+                    Select(SelectedIndex - step);
+            }
+        }
+
+        public override void Update(float deltaInSec, InputState input)
+        {
+            int before = SelectedIndex;
+            base.Update(deltaInSec, input);
+            if (!IsActive(SelectedIndex))
+                Select(before);
+        }
+
+        bool IsActive(int index)
+        {
+            return index >= 0 && index < Count && ((HueDockMenuItem)_items[index]).Active;
+        }
     }
 }

@@ -162,14 +162,14 @@ namespace NetworkStateManagement.Screens
             finalSettings.teamShips[0] = FCOptions.PlayerShip;
             finalSettings.teamNames[0] = string.IsNullOrEmpty(FCOptions.Name) ? Environment.UserName : FCOptions.Name;
 
-            // Teams that were not customized get a random ship id in 0-64, passed through
+            // Teams that were not customized get a random ship id in 0-63, passed through
             // IdTypeSelector.Limit with the ego budget; customized ones are only re-limited, since
             // EgoCount may have changed since they were chosen.
             for (int i = 0; i < finalSettings.PlayerCount; i++)
             {
                 if (!finalSettings.customized[i])
                 {
-                    finalSettings.teamShips[i] = IdTypeSelector.Limit((byte)Util.random.Next(65), finalSettings.EgoCount);
+                    finalSettings.teamShips[i] = IdTypeSelector.Limit((byte)Util.random.Next(64), finalSettings.EgoCount);
                 }
                 else
                 {

@@ -49,7 +49,7 @@ namespace NetworkStateManagement.Screens
         private int[] _song;
         private int[] _halfSteps;
         private int[][] _alternateSongs, _alternateHalfSteps;
-        private int[] _alternateWinners;
+        private int[] _alternateWinners = new int[0];
         private int _winner;
         private int lastStep;
         private bool halfStepIndicated;
@@ -81,7 +81,7 @@ namespace NetworkStateManagement.Screens
             _playedGong = false;
 
             // In team play, every other player who shares the winner's insignia also counts as a
-            // winner. _alternateWinners stays null outside team play and when nobody won.
+            // winner. _alternateWinners stays empty outside team play and when nobody won.
             if (_winner >= 0 && settings.TeamPlay)
             {
                 List<int> winners = new List<int>();
@@ -547,8 +547,6 @@ namespace NetworkStateManagement.Screens
             _song = _settings.Music.GetTeamSong(_winner < 0 ? _settings.ActiveTeam : _winner);
             _halfSteps = _settings.Music.GetTeamHalfSteps(_winner < 0 ? _settings.ActiveTeam : _winner);
 
-            // _alternateWinners is only set when there is a winner. A team-play game with no
-            // winner would fail on the length read here.
             if (_settings.TeamPlay)
             {
                 _alternateSongs = new int[_alternateWinners.Length][];

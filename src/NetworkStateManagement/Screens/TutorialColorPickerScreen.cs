@@ -9,7 +9,7 @@ using System.Linq;
 namespace NetworkStateManagement.Screens
 {
     /// <summary>
-    /// Tutorial screen where the player picks a colour (and with it a voice) from a 512-slot
+    /// Tutorial screen where the player picks a colour (and with it a voice) from a 510-slot
     /// spectrum. Until the player clicks the spectrum, a random demo keeps moving the selection.
     /// </summary>
     class TutorialColorPickerScreen : MenuScreen
@@ -32,11 +32,11 @@ namespace NetworkStateManagement.Screens
         {
 
             
-            // The spectrum has 512 slots, two per hue byte. A player still on the base colour
+            // The spectrum has 510 slots, two per hue byte. A player still on the base colour
             // starts at a random slot; otherwise the stored hue is scaled from degrees, e.g. 180
-            // degrees gives (180/360)*512 = 256.
+            // degrees gives (180/360)*510 = 255.
             hue = new BigHueDockMenu(new Rectangle((1065/2)-255,375,512,100),
-                FCOptions.PlayerColor== Flock.baseColor? Util.random.Next(512): (int)((SyncGameDataScreen.GetHue(FCOptions.PlayerColor) / 360.0f) * 512));
+                FCOptions.PlayerColor== Flock.baseColor? Util.random.Next(510): (int)((SyncGameDataScreen.GetHue(FCOptions.PlayerColor) / 360.0f) * 510));
             hue.ClickOnly = true;
              cancel = new MainMenuEntry("back");
             cancel.Selected += OnCancel;
