@@ -83,8 +83,9 @@ namespace ContentBuilder
         }
 
         /// <summary>
-        /// A SpriteFont of printable ASCII drawn from DejaVu Sans (as fontconfig finds it) at <paramref name="size"/> pixels:
-        /// one cell a glyph (a line high and room for descenders), white premultiplied by coverage.
+        /// A SpriteFont of printable ASCII drawn from DejaVu Sans (as fontconfig finds it) at
+        /// <paramref name="size"/> pixels: one cell a glyph (a line high and room for descenders),
+        /// white premultiplied by coverage.
         /// </summary>
         public static void WriteFont(string path, int size)
         {
@@ -93,7 +94,8 @@ namespace ContentBuilder
                 throw new InvalidOperationException("DejaVu Sans is missing (Debian package fonts-dejavu-core)");
             using var format = (StringFormat)StringFormat.GenericTypographic.Clone();
             format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-            using var measure = Graphics.FromImage(new Bitmap(1, 1));
+            using var one = new Bitmap(1, 1);
+            using var measure = Graphics.FromImage(one);
             int lineSpacing = (int)Math.Ceiling(font.GetHeight(measure));
             int cellHeight = lineSpacing + size / 8 + 2;
 
