@@ -356,13 +356,13 @@ namespace NetworkStateManagement
             }
 
             if (networkSession != null && !IsExiting) {
-                if (networkSession.SessionState == NetworkSessionState.Lobby) {
+                if (networkSession.SessionState == NetworkSessionState.Creating) {
                     GameSpyPeerComponent comp = null;
                     foreach (GameComponent gc in ScreenManager.Game.Components) {
                         if (gc is GameSpyPeerComponent) comp = gc as GameSpyPeerComponent;
                     }
                     LoadingScreen.Load(ScreenManager, true, null, new BackgroundScreen(), new MainMenuScreen(), new GSTitleLobbyScreen(), new GSStagingScreen(comp, _settings, networkSession));
-                } else if (networkSession.SessionState == NetworkSessionState.Ended) {
+                } else if (networkSession.SessionState == NetworkSessionState.Playing) {
                     LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new BackgroundScreen(), new MainMenuScreen(), new GSTitleLobbyScreen(), new ToastMessage("Game cancelled by host.", 2f));
                 }
             }

@@ -85,6 +85,26 @@ namespace NetworkStateManagement.Lidgren
         {
         }
 
+        /// <summary>
+        /// The next data message from a client, or null. RemoteID is the sender's index in
+        /// Connections, the clientID that SendDataToClient takes.
+        /// </summary>
+        public override AbstractDataBuffer GetData()
+        {
+            LidgrenADB data = new LidgrenADB(server);
+            NetMessageType type;
+            NetConnection sender;
+            while (server.ReadMessage(data.Buffer, out type, out sender))
+            {
+                if (type == NetMessageType.Data)
+                {
+                    data.RemoteID = (byte)server.Connections.IndexOf(sender);
+                    return data;
+                }
+            }
+            return null;
+        }
+
         public override void SendDataToAll(AbstractDataBuffer data, NetChannelType type)
         {
             server.SendToAll((data as LidgrenADB).Buffer, GetNetChannel(type));
