@@ -1,11 +1,12 @@
 namespace NetworkStateManagement
 {
     /// <summary>
-    /// First byte of the messages exchanged while joining and on the results screen.
+    /// First bytes of the colour picker's and results screen's messages (the readers test the
+    /// same numbers).
     /// </summary>
-    public enum MessageType : byte
+    enum MessageType : byte
     {
         PlayerReady = 2,
-        PCColorSalutation = 100
+        PCColorSalutation = 100,
     }
 }
