@@ -165,7 +165,7 @@ namespace Influence
 
             _musicFlashStep = -1;
             // Indexed by insignia, so it must be sized for the largest insignia value.
-            _nearestTeamByInsignia = new int[16];
+            _nearestTeamByInsignia = new int[17];
         }
 
         public float GetGlobalPan()

@@ -206,7 +206,7 @@ namespace Influence
 
         private void SetInsigniaCounts(out int[] rVal)
         {
-            rVal = new int[16];
+            rVal = new int[17];
             for (int i = 0; i < settings.PlayerCount; i++)
                 rVal[(int)settings.teamInsignia[i]] += teamCounts[i];
         }
