@@ -24,9 +24,13 @@ namespace Influence.Tests
             settings.teamInsignia[1] = insignia;
             var flock = new Flock(false, settings, 1);
             for (int i = 0; i < 7; i++)
-                flock.AddBoidFromInfo(new BoidInfo { Team = i < 5 ? 1 : i == 5 ? 0 : -1, Position = new Vector2(500 + 4 * i, 300), Velocity = Vector2.UnitY });
+                flock.AddBoidFromInfo(new BoidInfo { Team = i == 2 ? -1 : i == 4 ? 0 : 1, Position = new Vector2(500 + 4 * i, 300), Velocity = Vector2.UnitY });
 
-            for (int i = 0; i < 180; i++)
+            // Influence must build for the resistance time (1 s for these ships) before a capture.
+            for (int i = 0; i < 30; i++)
+                flock.Update(Frame, null);
+            Assert.Equal(5, flock.TeamCount(1, true));
+            for (int i = 0; i < 150; i++)
                 flock.Update(Frame, null);
 
             Assert.Equal(7, flock.TeamCount(1, true));
