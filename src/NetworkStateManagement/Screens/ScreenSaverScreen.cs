@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using Influence;
 using NetworkStateManagement.Influence;
 
@@ -60,7 +61,7 @@ namespace NetworkStateManagement.Screens
 
         public override void HandleInput(InputState input)
         {
-            if (input.CurrentMouseState != input.LastMouseState || input.CurrentKeyboardState != input.LastKeyboardState)
+            if (!input.CurrentMouseState.Equals(input.LastMouseState) || Keyboard.GetState().GetPressedKeys().Length > 0)
                 ExitScreen();
         }
 
