@@ -147,7 +147,7 @@ namespace NetworkStateManagement
                 if (screen.ScreenState != ScreenState.Hidden)
                     screen.Draw(gameTime);
             }
-            if (Blur != null && Blur.Active)
+            if (Blur.Active)
             {
                 Viewport viewport = GraphicsDevice.Viewport;
                 GraphicsDevice.SetRenderTarget(null);
@@ -159,14 +159,12 @@ namespace NetworkStateManagement
         }
 
         /// <summary>
-        /// Called by a popup at the start of its Draw: puts what is drawn so far on the back
-        /// buffer, blurred by amount (0 copies it sharp). Only the first call of a frame blurs,
-        /// since after it the scene is no longer in the blur's target.
+        /// Called by a popup at the start of its Draw: puts the scene on the back buffer, blurred
+        /// by amount (0 copies it sharp). A second popup in the same frame blurs the scene once
+        /// more and covers what the popup below it drew.
         /// </summary>
         public void BlurBackBuffer(float amount)
         {
-            if (Blur == null || !Blur.Active)
-                return;
             Blur.BlurAmount = amount;
             Blur.Draw(GraphicsDevice, (NetworkStateManagementGame)Game, this, null);
         }
