@@ -11,6 +11,7 @@ namespace Influence.Tests
     /// Draws through the game's own drawing code, with the effects and models the content builder
     /// wrote, on the display the tests run with.
     /// </summary>
+    [Collection("Game window")]
     public class RenderingTests
     {
         class OneFrame : Game

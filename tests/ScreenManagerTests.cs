@@ -5,8 +5,10 @@ using NetworkStateManagement;
 using Xunit;
 
 /// <summary>
-/// The screen manager on a game window with a graphics device (DISPLAY must be set).
+/// The screen manager on a game window with a graphics device (DISPLAY must be set). Games
+/// are made one at a time: tests that open a game window share the "Game window" collection.
 /// </summary>
+[Collection("Game window")]
 public class ScreenManagerTests
 {
     class TestScreen : GameScreen
