@@ -15,7 +15,8 @@ namespace ContentBuilder
     {
         /// <summary>
         /// Every asset: kind, names as the code loads them ("{a..b}" and "{x,y}" expand), and for a
-        /// texture its width and height, for a font its size in pixels.
+        /// texture its width and height, for a font its size in pixels and its character spacing
+        /// (the title font is spaced wide: screens narrow it by 10 to 30 for their titles).
         /// </summary>
         static readonly (string Kind, string Names, int A, int B)[] Table =
         {
@@ -48,7 +49,7 @@ namespace ContentBuilder
             ("Texture", "dot,box", 2, 2),
             ("Sound", "Tones/boids/{1..16}_{1..11},Tones/bg/bg{0..5}_{1..5}", 0, 0),
             ("Sound", "Tones/interface/SoftNoise,Tones/interface/click,Tones/interface/mouseover", 0, 0),
-            ("Font", "titlefont", 40, 0),
+            ("Font", "titlefont", 40, 30),
             ("Font", "bigfont", 30, 0),
             ("Font", "menufont", 22, 0),
             ("Font", "smallfont", 16, 0),
@@ -66,20 +67,13 @@ namespace ContentBuilder
                 {
                     string path = Path.Combine(args[0], name + ".xnb");
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
-                    try
+                    switch (row.Kind)
                     {
-                        switch (row.Kind)
-                        {
-                            case "Texture": Xnb.WriteTexture(path, row.A, row.B); break;
-                            case "Sound": Xnb.WriteSound(path); break;
-                            case "Font": Xnb.WriteFont(path, row.A); break;
-                            case "Effect": EffectWriter.Write(name, path); break;
-                            case "Model": ModelWriter.Write(name, path); break;
-                        }
-                    }
-                    catch (NotImplementedException)
-                    {
-                        Console.WriteLine("ContentBuilder: skipped " + name + " (" + row.Kind + " not written yet)");
+                        case "Texture": Xnb.WriteTexture(path, row.A, row.B); break;
+                        case "Sound": Xnb.WriteSound(path); break;
+                        case "Font": Xnb.WriteFont(path, row.A, row.B); break;
+                        case "Effect": EffectWriter.Write(name, path); break;
+                        case "Model": ModelWriter.Write(name, path); break;
                     }
                 }
             }

@@ -87,7 +87,7 @@ namespace ContentBuilder
         /// <paramref name="size"/> pixels: one cell a glyph (a line high and room for descenders),
         /// white premultiplied by coverage.
         /// </summary>
-        public static void WriteFont(string path, int size)
+        public static void WriteFont(string path, int size, int spacing)
         {
             using var font = new Font("DejaVu Sans", size, GraphicsUnit.Pixel);
             if (font.Name != "DejaVu Sans")
@@ -170,7 +170,7 @@ namespace ContentBuilder
                 for (int i = 0; i < cells.Count; i++)
                     w.Write((char)(' ' + i));
                 w.Write(lineSpacing);
-                w.Write(0f);
+                w.Write((float)spacing);
                 w.Write7BitEncodedInt(7);
                 w.Write(cells.Count);
                 foreach (int advance in advances)
