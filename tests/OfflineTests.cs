@@ -1,12 +1,49 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using NetworkStateManagement;
 using NetworkStateManagement.Influence;
 using NetworkStateManagement.Screens;
 using Xunit;
 
 namespace Influence.Tests
 {
+    /// <summary>
+    /// The offline screens; those that load content need a game window (DISPLAY must be set).
+    /// </summary>
+    [Collection("Game window")]
     public class OfflineTests
     {
+        static readonly GameTime Frame = new GameTime(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1 / 60.0));
+
+        static void Run(Action<ScreenManager> test)
+        {
+            using (Game game = new Game())
+            {
+                IGraphicsDeviceManager graphics = new GraphicsDeviceManager(game);
+                graphics.CreateDevice();
+                game.Content.RootDirectory = "Content";
+                // Not initialized, so the manager has no sounds to play (a process can't play
+                // sound after a game was disposed) and screens are loaded by hand.
+                ScreenManager manager = new ScreenManager(game);
+                BackgroundScreen background = new BackgroundScreen();
+                manager.AddScreen(background, null);
+                background.LoadContent();
+                test(manager);
+            }
+        }
+
+        static InputState Click(int x, int y)
+        {
+            InputState input = new InputState();
+            input.CurrentMouseState = new RelativeMouseState(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released), new Viewport());
+            input.LastMouseState = new RelativeMouseState(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released), new Viewport());
+            return input;
+        }
+
         [Fact]
         public void ShipPartsStayWithinTheEgoBudgetReadLive()
         {
@@ -22,6 +59,109 @@ namespace Influence.Tests
             Assert.Equal(4, selector.Agility + selector.Resistance + selector.Speed);
             settings.EgoCount = 9;
             Assert.Equal(63, selector.ShipType);
+        }
+
+        [Fact]
+        public void CustomizedAdversaryIsKeptForTheNextGame()
+        {
+            Run(manager =>
+            {
+                GameSettings settings = new GameSettings(false) { PlayerCount = 3, EgoCount = 2 };
+                CustomizeAdversariesScreen screen = new CustomizeAdversariesScreen(settings);
+                manager.AddScreen(screen, null);
+                screen.LoadContent();
+                // Adversary 1 is shown first; a click on the top of the speed column asks for
+                // speed 3, more than the budget, and one lower down gives speed 2.
+                screen.HandleInput(Click(440, 190));
+                Assert.False(settings.customized[1]);
+                screen.HandleInput(Click(440, 240));
+                Assert.Equal((2 << 4, true), (settings.teamShips[1], settings.customized[1]));
+
+                GameSettings next = new GameSettings(false);
+                CustomizeAdversariesScreen.ApplyCustomizations(next);
+                Assert.Equal((settings.teamShips[1], settings.teamColors[1], true, false),
+                    (next.teamShips[1], next.teamColors[1], next.customized[1], next.customized[2]));
+            });
+        }
+
+        class Results : GameResultsScreen
+        {
+            public Results(InfluenceGame game, GameSettings settings) : base(game, null, settings) { }
+            public string Title { get { return MenuTitle; } }
+        }
+
+        [Fact]
+        public void ResultsNameTheWinnerWithItsAlliesAndOpenWithNoWinnerInTeamPlay()
+        {
+            Run(manager =>
+            {
+                GameSettings settings = new GameSettings(false) { PlayerCount = 3, NeutralCount = 5, TeamPlay = true };
+                settings.teamInsignia = new byte[] { 4, 4, 5, 0, 0, 0, 0, 0 };
+                InfluenceGame game = new InfluenceGame(false, settings, manager.Game);
+                game.LoadContent(manager.Game.Content, manager.GraphicsDevice, manager.Game);
+                for (int i = 0; i < 10; i++)
+                    game.Update(Frame);
+                Results none = new Results(game, settings);
+                manager.AddScreen(none, null);
+                none.LoadContent();
+                Assert.Equal("silence", none.Title);
+
+                // Team 1 wins; team 0 shares its insignia, team 2 does not.
+                game.SetWinner(1);
+                game.Update(Frame);
+                Assert.Equal(1, game.Winner);
+                Assert.Equal("victory", new Results(game, settings).Title);
+                settings.teamInsignia[1] = 5;
+                Assert.Equal("silence", new Results(game, settings).Title);
+            });
+        }
+
+        [Fact]
+        public void SavedSongIsListedAndReloaded()
+        {
+            string home = Environment.GetEnvironmentVariable("HOME");
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            try
+            {
+                // Written as SongNameScreen writes a song.
+                NoteRecord[] song = { new NoteRecord(3, 2, 5, false, .5f, 0), new NoteRecord(4, 2, 6, true, .5f, .2f), new NoteRecord(10, 1, 0, false, 1, 0) };
+                Directory.CreateDirectory(PlaybackMenuScreen.SongFolder);
+                using (FileStream stream = File.Create(Path.Combine(PlaybackMenuScreen.SongFolder, "tune.igr")))
+                    new XmlSerializer(typeof(NoteRecord[])).Serialize(stream, song);
+
+                SongMenuEntry entry = Assert.IsType<SongMenuEntry>(new Songs().Entries[2]);
+                Assert.Equal("tune.igr", entry.Text);
+                Assert.Equal(song, entry.Load());
+                Assert.Equal(2f, GameMusic.GetSongLength(song));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("HOME", home);
+            }
+        }
+
+        class Songs : PlaybackMenuScreen
+        {
+            public System.Collections.Generic.IList<MenuEntry> Entries { get { return MenuEntries; } }
+        }
+
+        [Fact]
+        public void ScreenSaverPlaysAiTeamsUntilTheMouseMoves()
+        {
+            Run(manager =>
+            {
+                ScreenSaverScreen saver = new ScreenSaverScreen();
+                manager.AddScreen(saver, null);
+                saver.LoadContent();
+                Assert.False(saver.Settings.IsPlayerControlled(0));
+                for (int i = 0; i < 10; i++)
+                    saver.Update(Frame, false, false);
+                Assert.NotEmpty(saver.GetFlock().GetBoidInfo());
+                saver.HandleInput(new InputState());
+                Assert.False(saver.IsExiting);
+                saver.HandleInput(Click(10, 10));
+                Assert.True(saver.IsExiting);
+            });
         }
     }
 }
