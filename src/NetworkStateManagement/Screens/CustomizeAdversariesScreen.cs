@@ -26,7 +26,7 @@ namespace NetworkStateManagement.Screens
         IdTypeSelector ship;
         int team, shownHue;
         byte shownShip;
-        Texture2D circle, wideGrid, wideGridB;
+        Texture2D dot, wideGrid, wideGridB;
         SpriteFont descFont;
 
         public CustomizeAdversariesScreen(GameSettings finalSettings)
@@ -65,8 +65,7 @@ namespace NetworkStateManagement.Screens
         public override void LoadContent()
         {
             ContentManager content = ScreenManager.Game.Content;
-            Texture2D dot = content.Load<Texture2D>("dot");
-            circle = content.Load<Texture2D>("ringFilled");
+            dot = content.Load<Texture2D>("dot");
             wideGrid = content.Load<Texture2D>("grid_wide");
             wideGridB = content.Load<Texture2D>("grid_wideB");
             descFont = content.Load<SpriteFont>("descfont");
@@ -145,9 +144,8 @@ namespace NetworkStateManagement.Screens
             {
                 Vector2 position = new Vector2(850 + 300 * fade, 170 + 40 * i);
                 teams[i].Draw(this, position, i == team ? 0 : SelectedEntry == i + 1 ? 1 : 2, gameTime);
-                spriteBatch.Draw(circle, position - new Vector2(110, 0), null, settings.teamColors[i] * (1 - TransitionPosition), 0, new Vector2(circle.Width, circle.Height) / 2, 0.15f, SpriteEffects.None, 0);
+                spriteBatch.Draw(dot, new Rectangle((int)position.X - 120, (int)position.Y - 10, 20, 20), settings.teamColors[i] * (1 - TransitionPosition));
             }
-            spriteBatch.Draw(circle, new Vector2(200, 280), null, settings.teamColors[team] * (1 - TransitionPosition), 0, new Vector2(circle.Width, circle.Height) / 2, 0.25f, SpriteEffects.None, 0);
             hue.Draw(spriteBatch, gameTime, 1 - TransitionPosition);
             ship.Draw(spriteBatch, 1 - TransitionPosition);
             if (ship.IsMouseOver)

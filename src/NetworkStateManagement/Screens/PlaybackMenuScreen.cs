@@ -25,7 +25,7 @@ namespace NetworkStateManagement.Screens
         /// </summary>
         public static string SongFolder
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Games/Influence/Songs"); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "Games/Influence/Songs"); }
         }
 
         public PlaybackMenuScreen()

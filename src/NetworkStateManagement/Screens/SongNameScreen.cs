@@ -82,7 +82,7 @@ namespace NetworkStateManagement.Screens
                 ScreenManager.AddScreen(new ToastMessage("You must enter a name for your song.", 8f), ControllingPlayer);
             }
             else if (System.IO.File.Exists(Path.Combine(Environment.GetFolderPath(
-                            Environment.SpecialFolder.Personal), "Games/Influence/Songs") + "/" + enteredName + ".igr"))
+                            Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "Games/Influence/Songs") + "/" + enteredName + ".igr"))
             {
                 ScreenManager.AddScreen(new ToastMessage("A song with this name already exists.", 8f), ControllingPlayer);
             }
@@ -91,7 +91,7 @@ namespace NetworkStateManagement.Screens
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(NoteRecord[]));
                 string path = Path.Combine(Environment.GetFolderPath(
-                            Environment.SpecialFolder.Personal), "Games/Influence/Songs");
+                            Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "Games/Influence/Songs");
                 if (!Directory.Exists(path)) Directory.CreateDirectory(path);
                 // This count is worked out but not used in the file name below.
                 int count = 0;
@@ -177,7 +177,8 @@ namespace NetworkStateManagement.Screens
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, enteredName + "_", new Vector2(533, 325) - ScreenManager.Font.MeasureString(enteredName + "_") / 2, color);
 
             accept.Draw(this, new Vector2(1015,335),SelectedEntry == MenuEntries.IndexOf(accept) ? 0 : 2, gameTime);
-            cancel.Draw(this, new Vector2(42,335), SelectedEntry == MenuEntries.IndexOf(cancel) ? 0 : 2, gameTime);
+            if (MenuEntries.Contains(cancel))
+                cancel.Draw(this, new Vector2(42,335), SelectedEntry == MenuEntries.IndexOf(cancel) ? 0 : 2, gameTime);
 
             ScreenManager.SpriteBatch.End();
         }
