@@ -173,8 +173,9 @@ namespace NetworkStateManagement
 
 
         /// <summary>
-        /// Worker thread animates the loading screen and continuously
-        /// calls Present to keep the window responsive while loading.
+        /// Worker thread keeps the background particles and the network session going while
+        /// loading. It draws nothing: OpenGL draws only on the thread that owns the context, the
+        /// one doing the load, so the last frame drawn, with the loading message, stays up.
         /// </summary>
         void BackgroundWorkerThread()
         {
@@ -184,8 +185,6 @@ namespace NetworkStateManagement
             {
                 GameTime gameTime = GetGameTime(ref lastTime);
                 BackgroundScreen.background.Update((float)gameTime.ElapsedGameTime.TotalSeconds, null);
-
-                DrawLoadAnimation(gameTime);
 
                 UpdateNetworkSession();
             }
