@@ -61,11 +61,12 @@ namespace Influence.Tests
                 File.Delete(folder + "options.dat");
                 AchievementManager.SetUnlocked(AchievementManager.Achievement.Loner, true, game);
                 Assert.False(File.Exists(folder + "options.dat"));
+                AchievementManager.SetUnlocked(AchievementManager.Achievement.SelfControl, true, game);
             }
-            Assert.Equal(1u << 18, FCOptions.Achievements);
+            Assert.Equal(1u << 18 | 1u << 19, FCOptions.Achievements);
             Restart(folder);
             Assert.True(AchievementManager.IsUnlocked(AchievementManager.Achievement.Loner));
-            Assert.False(AchievementManager.IsUnlocked(AchievementManager.Achievement.SelfControl));
+            Assert.False(AchievementManager.IsUnlocked(AchievementManager.Achievement.Teamwork));
             FCOptions.SaveSlot = 1;
             Assert.False(AchievementManager.IsUnlocked(AchievementManager.Achievement.Loner));
         }
