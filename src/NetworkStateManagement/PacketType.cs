@@ -1,11 +1,9 @@
 namespace NetworkStateManagement
 {
-    /// <summary>
-    /// First byte of the in-game commands.
-    /// </summary>
-    public enum PacketType : byte
+    /// <summary>First bytes of in-game messages (GameplayScreen tests the same numbers).</summary>
+    enum PacketType : byte
     {
         VANQUISH = 3,
-        CMD_MOVE_TO_LOBBY = 4
+        CMD_MOVE_TO_LOBBY = 4,
     }
 }
