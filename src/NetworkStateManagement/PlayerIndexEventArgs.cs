@@ -4,9 +4,9 @@ using Microsoft.Xna.Framework;
 namespace NetworkStateManagement
 {
     /// <summary>
-    /// Event data for menu events: which player raised the event.
+    /// Event arguments that say which player raised a menu or message box event.
     /// </summary>
-    public class PlayerIndexEventArgs : EventArgs
+    class PlayerIndexEventArgs : EventArgs
     {
         public PlayerIndexEventArgs(PlayerIndex playerIndex)
         {

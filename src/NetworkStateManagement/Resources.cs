@@ -3,8 +3,11 @@ namespace NetworkStateManagement
     /// <summary>
     /// Strings shown by the screens.
     /// </summary>
-    internal static class Resources
+    static class Resources
     {
-        internal static string Loading { get { return "Loading"; } }
+        /// <summary>
+        /// The loading message; LoadingScreen appends the animated dots.
+        /// </summary>
+        public const string Loading = "loading";
     }
 }
