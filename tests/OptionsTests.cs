@@ -9,10 +9,11 @@ using Xunit;
 namespace Influence.Tests
 {
     /// <summary>
-    /// FCOptions is static and read once at start, so these tests share one collection: each points
-    /// options.dat at a fresh folder and reruns its loading, as a restart of the game would.
+    /// FCOptions is static and read once at start: each test points options.dat at a fresh folder
+    /// and reruns its loading, as a restart of the game would. They open a game window, so they
+    /// run one at a time with the other tests that do.
     /// </summary>
-    [Collection("FCOptions")]
+    [Collection("Game window")]
     public class OptionsTests
     {
         static string NewFolder()
