@@ -70,8 +70,10 @@ namespace Influence.Tests
                 CustomizeAdversariesScreen screen = new CustomizeAdversariesScreen(settings);
                 manager.AddScreen(screen, null);
                 screen.LoadContent();
-                // Adversary 1 is shown first; a click on the top of the speed column asks for
-                // speed 3, more than the budget, and one lower down gives speed 2.
+                // Adversary 1 is shown first. Team 0's red, at the left end of the hue dock, is
+                // taken; the top of the speed column asks for speed 3, more than the budget; one
+                // lower down gives speed 2.
+                screen.HandleInput(Click(89, 420));
                 screen.HandleInput(Click(440, 190));
                 Assert.False(settings.customized[1]);
                 screen.HandleInput(Click(440, 240));

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace NetworkStateManagement.Influence
 {
@@ -9,18 +8,15 @@ namespace NetworkStateManagement.Influence
     /// </summary>
     class HueDockMenu : DockMenu
     {
-        float width;
-
         public HueDockMenu(Rectangle area, int initialIndex)
             : base(area, initialIndex, null, null)
         {
-            width = area.Width;
         }
 
         /// <summary>
         /// The width of the dock, which its items share.
         /// </summary>
-        public float Width { get { return width; } }
+        public float Width { get { return area.Width; } }
 
         public void SetSelected(int index)
         {
