@@ -18,10 +18,8 @@ namespace Influence.Tests
         [Fact]
         public void TheSplashScreensGiveWayToTheMainMenu()
         {
-            using (NetworkStateManagementGame game = new NetworkStateManagementGame())
+            using (NetworkStateManagementGame game = WindowKeysTests.NewGame(out ScreenManager manager))
             {
-                game.RunOneFrame();
-                ScreenManager manager = game.Components.OfType<ScreenManager>().Single();
                 Assert.IsType<StaticSplashScreen>(manager.GetTopScreen());
                 // The IndieCity component can't be created here, and the game goes on without it.
                 Assert.DoesNotContain(game.Components, component => component is IndieCityComponent);
