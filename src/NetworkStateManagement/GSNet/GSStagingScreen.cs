@@ -236,6 +236,7 @@ namespace NetworkStateManagement.GSNet
 
         public override void UnloadContent()
         {
+            component.ChatMessageReceivedEvent -= ChatMessageReceived;
             if (isHost)
             {
                 component.PlayerLeftRoomEvent -= PlayerLeft;
@@ -304,7 +305,7 @@ namespace NetworkStateManagement.GSNet
             if (settingsIndex >= 0)
             {
                 string name = names[teams.IndexOf((byte)settingsIndex)];
-                ScreenManager.SpriteBatch.DrawString(ScreenManager.SmallFont, name, pos + textOffset, (!IsExiting && component.IsReady(name) ? Color.Green * TransitionAlpha : textColor));
+                ScreenManager.SpriteBatch.DrawString(ScreenManager.SmallFont, name, pos + textOffset, (!IsExiting && component.IsReady(name) ? Color.Green * (TransitionAlpha / 255f) : textColor));
                 ScreenManager.SpriteBatch.Draw(insignia[(int)gameSettings.teamInsignia[settingsIndex]], (position + insigniaOffset - gSize), null, tint, 0, Vector2.Zero, 0.08f, SpriteEffects.None, 0);
                 ScreenManager.SpriteBatch.End();
                 ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;

@@ -12,7 +12,7 @@ namespace NetworkStateManagement.GSNet
 {
     /// <summary>
     /// Lobby for internet games. The first three menu entries are the fixed buttons; server entries
-    /// are inserted ahead of them at index 0, so the list count minus 2 is used as the server
+    /// are inserted ahead of them at index 0, so the list count minus 3 is used as the server
     /// count.
     /// </summary>
     internal class GSTitleLobbyScreen : MenuScreen
@@ -307,13 +307,13 @@ namespace NetworkStateManagement.GSNet
             //Servers
             if (ServerListRectangle.Contains(mLoc))
             {
-                //-2 for the "exit" and "host game"
+                //-3 for the "exit", "host game" and "change alias"
                 targetServerScrollPosition -= Math.Sign(deltaY);
                 //Never let them go below 0
                 targetServerScrollPosition = Math.Max(targetServerScrollPosition, 0);
 
                 //Never let them scroll them off the list.
-                targetServerScrollPosition = Math.Min(targetServerScrollPosition, MenuEntries.Count - 2 - SERVER_DISPLAY_COUNT);
+                targetServerScrollPosition = Math.Min(targetServerScrollPosition, MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
             }
 
             if (ChatRectangle.Contains(mLoc))
@@ -385,14 +385,14 @@ namespace NetworkStateManagement.GSNet
             {
                 float newPos = (float)(mLoc.Y - ServerListRectangle.Y) / (float)ServerListRectangle.Height;
 
-                float clientScreensPosition = newPos * (MenuEntries.Count - 2 - SERVER_DISPLAY_COUNT);
+                float clientScreensPosition = newPos * (MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
                 targetServerScrollPosition = (int)Math.Round(clientScreensPosition);
 
                 //Never let them go below 0
                 targetServerScrollPosition = Math.Max(targetServerScrollPosition, 0);
 
                 //Never let them scroll them off the list.
-                targetServerScrollPosition = Math.Min(targetServerScrollPosition, MenuEntries.Count - 2 - SERVER_DISPLAY_COUNT);
+                targetServerScrollPosition = Math.Min(targetServerScrollPosition, MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
             }
 
           
@@ -441,7 +441,7 @@ namespace NetworkStateManagement.GSNet
 
         private Rectangle GetServerSliderRect()
         {
-            if (MenuEntries.Count - 2 > SERVER_DISPLAY_COUNT)
+            if (MenuEntries.Count - 3 > SERVER_DISPLAY_COUNT)
             {
                 return new Rectangle((int)GetServerSliderPos().X, (int)GetServerSliderPos().Y, slider.Width, slider.Height);
             }
@@ -495,7 +495,7 @@ namespace NetworkStateManagement.GSNet
                 spriteBatch.Draw(slider, GetNameSliderPos(), textCol);
             }
 
-            if (MenuEntries.Count - 2 > SERVER_DISPLAY_COUNT)
+            if (MenuEntries.Count - 3 > SERVER_DISPLAY_COUNT)
             {
                 spriteBatch.Draw(slider, GetServerSliderPos(), textCol);
             }
@@ -531,6 +531,7 @@ namespace NetworkStateManagement.GSNet
             // value 4 instead of its distance from the selection.
             selected = SelectedEntry == MenuEntries.IndexOf(back) ||
                         SelectedEntry == MenuEntries.IndexOf(host) ||
+                        SelectedEntry == MenuEntries.IndexOf(changeName) ||
                         SelectedEntry < 0;
 
             // Draws one row beyond the visible count so that the partly scrolled rows at the top
@@ -621,7 +622,7 @@ namespace NetworkStateManagement.GSNet
         {
             // Scroll position as a fraction of the scrollable server range; it is only called when
             // there are more servers than fit, so the divisor is positive.
-            float percentage = ((float)serverScrollPosition) / ((float)MenuEntries.Count - 2 - SERVER_DISPLAY_COUNT);
+            float percentage = ((float)serverScrollPosition) / ((float)MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
             return new Vector2(533 + gSize.X - slider.Width, 262 - gSize.Y + (gSize.Y * 2 - slider.Height) * percentage);
         }
 
