@@ -14,6 +14,7 @@ namespace Influence.Tests
     /// A host layer on UDP 22846 and clients on 127.0.0.1, as the game joins them. The tests of
     /// one class run one after another, so they share the port.
     /// </summary>
+    [Collection("UDP 22846")]
     public class NetworkLayerTests : IDisposable
     {
         readonly LidgrenServerANL host = new LidgrenServerANL(null);

@@ -85,6 +85,7 @@ internal sealed class LobbyConnection
 
     internal void Connect(string nick, PeerPINVOKE.PeerNickErrorCallback nickError, PeerPINVOKE.PeerConnectCallback connect, IntPtr param)
     {
+        Disconnect();
         this.nickError = nickError;
         this.connect = connect;
         connectParam = param;

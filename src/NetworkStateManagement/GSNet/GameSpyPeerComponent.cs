@@ -146,7 +146,7 @@ namespace NetworkStateManagement.GSNet
         public void SendChatMessage(string message)
         {
             RoomType room = Peer.peerInRoom(peer, RoomType.StagingRoom) == PEERBool.PEERTrue ? RoomType.StagingRoom : RoomType.TitleRoom;
-            Peer.peerMessageRoomA(peer, room, message, MessageType.NormalMessage);
+            Peer.peerMessageRoomA(peer, room, message, global::MessageType.NormalMessage);
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace NetworkStateManagement.GSNet
             }
         }
 
-        void RoomMessage(IntPtr p, RoomType roomType, string from, string message, MessageType messageType, IntPtr param)
+        void RoomMessage(IntPtr p, RoomType roomType, string from, string message, global::MessageType messageType, IntPtr param)
         {
             if (ChatMessageReceivedEvent != null)
             {
@@ -330,7 +330,7 @@ namespace NetworkStateManagement.GSNet
         void ListingGames(IntPtr p, PEERBool success, string name, IntPtr server, PEERBool staging, int msg, int progress, IntPtr param)
         {
             GSServer listed;
-            servers.TryGetValue(server, out listed);
+            bool known = servers.TryGetValue(server, out listed);
             if (msg == Peer.PEER_CLEAR)
             {
                 servers.Clear();
@@ -341,11 +341,11 @@ namespace NetworkStateManagement.GSNet
                 servers[server] = listed = new GSServer(new _SBServer(server, false));
                 if (ServerListAddEvent != null) ServerListAddEvent(this, new ServerEventArgs(listed));
             }
-            else if (msg == Peer.PEER_UPDATE && listed != null)
+            else if (msg == Peer.PEER_UPDATE && known)
             {
                 if (ServerListUpdateEvent != null) ServerListUpdateEvent(this, new ServerEventArgs(listed));
             }
-            else if (msg == Peer.PEER_REMOVE && listed != null)
+            else if (msg == Peer.PEER_REMOVE && known)
             {
                 servers.Remove(server);
                 if (ServerListRemoveEvent != null) ServerListRemoveEvent(this, new ServerEventArgs(listed));

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using GameSpyLobby;
+using Lidgren.Network;
+using Microsoft.Xna.Framework;
+using NetworkStateManagement;
+using NetworkStateManagement.GSNet;
+using NetworkStateManagement.Influence;
+using NetworkStateManagement.Lidgren;
+using NetworkStateManagement.Screens;
+using Xunit;
+
+namespace Influence.Tests
+{
+    /// <summary>
+    /// Players meet through the lobby server (on 127.0.0.1, a port of its own) as the game's
+    /// screens drive the component; a game's host listens on UDP 22846.
+    /// </summary>
+    [Collection("UDP 22846")]
+    public class GameSpyLobbyTests : IDisposable
+    {
+        readonly LobbyServer lobby = new LobbyServer(IPAddress.Loopback, 0);
+
+        public GameSpyLobbyTests()
+        {
+            Environment.SetEnvironmentVariable("INFLUENCE_LOBBY_PORT", lobby.Port.ToString());
+        }
+
+        public void Dispose()
+        {
+            lobby.Dispose();
+        }
+
+        static GameSpyPeerComponent LogIn(Game game, string nick)
+        {
+            GameSpyPeerComponent component = new GameSpyPeerComponent(game);
+            component.Initialize();
+            component.Connect(nick);
+            return component;
+        }
+
+        static void Until(Func<bool> done, params GameSpyPeerComponent[] components)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.Elapsed.TotalSeconds < 5)
+            {
+                foreach (GameSpyPeerComponent component in components) component.Update(new GameTime());
+                Thread.Sleep(5);
+            }
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void PlayersChatHostJoinReadyAndStart()
+        {
+            GameSpyPeerComponent ann = LogIn(null, "ann"), bob = LogIn(null, "bob");
+            List<string> annChat = new List<string>(), bobChat = new List<string>();
+            ann.ChatMessageReceivedEvent += (s, e) => annChat.Add(e.Message);
+            bob.ChatMessageReceivedEvent += (s, e) => bobChat.Add(e.Message);
+            GSServer listed = null;
+            bob.ServerListAddEvent += (s, e) => listed = e.Server;
+            bool started = false;
+            bob.GameStartedByHostEvent += (s, e) => started = true;
+
+            Until(() => ann.PlayersInRoom.Length == 2 && bob.PlayersInRoom.Length == 2, ann, bob);
+            Assert.Equal(new[] { "ann", "bob" }, bob.PlayersInRoom);
+            ann.SendChatMessage("hi bob");
+            bob.SendChatMessage("hi ann");
+            Until(() => annChat.Contains("bob: hi ann") && bobChat.Contains("ann: hi bob"), ann, bob);
+
+            ann.StartServerWithSettings(new GameSettings { PlayerCount = 4, EgoCount = 2, TeamPlay = true, AILevel = 3, NeutralCount = 40 }, "");
+            Until(() => !(listed is null), ann, bob);
+            Assert.Equal(("ann", 1, 4), (listed.Name, listed.NumPlayers, listed.MaxPlayers));
+            Assert.Equal((2, true, false, 3, 40), (listed.EgoCount, listed.TeamPlay, listed.Respawn, listed.AILevel, listed.NeutralCount));
+
+            LidgrenServerANL host = new LidgrenServerANL(null);
+            try
+            {
+                LidgrenClientANL client = (LidgrenClientANL)bob.ConnectToServer(listed, "");
+                bob.StartServerWithSettings(new GameSettings(), "");
+                bob.Ready = true;
+                Until(() => ann.IsReady("bob") && listed.NumPlayers == 2 && client.Client.Status == NetConnectionStatus.Connected, ann, bob);
+                Assert.False(ann.AllReady());
+                ann.Ready = true;
+                Until(() => ann.AllReady(), ann, bob);
+                ann.StartGame();
+                Until(() => started, ann, bob);
+            }
+            finally
+            {
+                host.EndGame();
+            }
+        }
+
+        [Fact]
+        public void TakenNickAsksForAnotherName()
+        {
+            using (Game game = new Game())
+            {
+                ScreenManager screens = new ScreenManager(game);
+                game.Components.Add(screens);
+                GameSpyPeerComponent ann = LogIn(null, "ann"), copy = LogIn(game, "Ann");
+                Until(() => screens.GetScreens().Any(s => s is NameEntryScreen), ann, copy);
+                Assert.Empty(copy.PlayersInRoom);
+            }
+        }
+    }
+}
