@@ -67,7 +67,7 @@ namespace Influence.Tests
             bob.GameStartedByHostEvent += (s, e) => started = true;
 
             Until(() => ann.PlayersInRoom.Length == 2 && bob.PlayersInRoom.Length == 2, ann, bob);
-            Assert.Equal(new[] { "ann", "bob" }, bob.PlayersInRoom);
+            Assert.Equal(new[] { "ann", "bob" }, bob.PlayersInRoom.OrderBy(n => n));
             ann.SendChatMessage("hi bob");
             bob.SendChatMessage("hi ann");
             Until(() => annChat.Contains("bob: hi ann") && bobChat.Contains("ann: hi bob"), ann, bob);
