@@ -168,7 +168,7 @@ internal sealed class LobbyConnection
     }
 
     /// <summary>
-    /// The server names the new room in its first member list.
+    /// The server answers with the new room's id, then its member list.
     /// </summary>
     internal void CreateStagingRoom(string name, int maxPlayers, PeerPINVOKE.PeerJoinRoomCallback callback, IntPtr param)
     {
@@ -183,7 +183,7 @@ internal sealed class LobbyConnection
 
     internal void Leave(RoomType type)
     {
-        if (rooms[(int)type] != null) Send("PART", rooms[(int)type]);
+        if (rooms[(int)type] != null || joins[(int)type] != null) Send("PART", rooms[(int)type]);
         rooms[(int)type] = null;
         joins[(int)type] = null;
         members[(int)type] = new Dictionary<string, bool>();
@@ -285,6 +285,9 @@ internal sealed class LobbyConnection
                     var changed = Take(ref changeNick);
                     if (changed != null) changed(Self, f[3] == "1" ? PEERBool.PEERTrue : PEERBool.PEERFalse, f[1], f[2], changeNickParam);
                     break;
+                case "HOSTED":
+                    if (joins[(int)RoomType.StagingRoom] != null) rooms[(int)RoomType.StagingRoom] = f[1];
+                    break;
                 case "NAMES":
                     Names(type, f);
                     break;
@@ -332,7 +335,6 @@ internal sealed class LobbyConnection
     void Names(RoomType type, string[] f)
     {
         int t = (int)type;
-        if (rooms[t] == null && joins[t] != null) rooms[t] = f[1];
         if (rooms[t] != f[1]) return;
         var old = members[t];
         var now = new Dictionary<string, bool>();

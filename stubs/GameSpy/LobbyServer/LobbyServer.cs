@@ -153,12 +153,13 @@ namespace GameSpyLobby
                     c.Listing = true;
                     foreach (Room game in games.Values) if (game.Listed) Send(c, GameLine(game));
                     break;
-                case "HOST": // HOST maxPlayers → NAMES of the new staging room
+                case "HOST": // HOST maxPlayers → HOSTED room, then its NAMES
                     Leave(c, room);
                     c.Staging = room = new Room { Id = "g" + ++lastGame, Host = c, Max = int.Parse(arg) };
                     room.Address = ((IPEndPoint)c.Tcp.Client.RemoteEndPoint).Address.ToString();
                     games[room.Id] = room;
                     room.Members.Add(c);
+                    Send(c, "HOSTED", room.Id);
                     SendNames(room);
                     break;
                 case "KEYS": // KEYS (key value)*: the host's report, which lists its game
