@@ -89,7 +89,8 @@ internal sealed class LobbyConnection
         this.nickError = nickError;
         this.connect = connect;
         connectParam = param;
-        TcpClient client = tcp = new TcpClient();
+        TcpClient client = new TcpClient();
+        lock (this) tcp = client;
         ConcurrentQueue<string> queue = inbox;
         new Thread(() =>
         {
@@ -100,11 +101,16 @@ internal sealed class LobbyConnection
                 client.Connect(Environment.GetEnvironmentVariable("INFLUENCE_LOBBY_HOST") ?? "127.0.0.1",
                     int.TryParse(Environment.GetEnvironmentVariable("INFLUENCE_LOBBY_PORT"), out port) ? port : 29900);
                 var reader = new StreamReader(client.GetStream());
-                lock (this) writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+                lock (this)
+                {
+                    // A later Connect or Disconnect has dropped this connection.
+                    if (tcp != client) return;
+                    writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+                }
                 Send("LOGIN", nick);
                 for (string line; (line = reader.ReadLine()) != null; ) queue.Enqueue(line);
             }
-            catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException)
+            catch (Exception e) when (e is IOException || e is SocketException || e is InvalidOperationException)
             {
                 reason = e.Message;
             }
@@ -131,8 +137,12 @@ internal sealed class LobbyConnection
     internal void Disconnect()
     {
         inbox = new ConcurrentQueue<string>();
-        if (tcp != null) tcp.Close();
-        lock (this) writer = null;
+        lock (this)
+        {
+            if (tcp != null) tcp.Close();
+            tcp = null;
+            writer = null;
+        }
         Reset();
     }
 
