@@ -55,7 +55,7 @@ namespace Influence.Tests
         }
 
         [Fact]
-        public void PlayersChatHostJoinReadyAndStart()
+        public void PlayersChatHostJoinReadyStartAndLeave()
         {
             GameSpyPeerComponent ann = LogIn(null, "ann"), bob = LogIn(null, "bob");
             List<string> annChat = new List<string>(), bobChat = new List<string>();
@@ -89,6 +89,10 @@ namespace Influence.Tests
                 Until(() => ann.AllReady(), ann, bob);
                 ann.StartGame();
                 Until(() => started, ann, bob);
+                string left = null;
+                ann.PlayerLeftRoomEvent += (s, e) => left = e.Nick;
+                bob.LeaveGameRoom();
+                Until(() => left == "bob", ann, bob);
             }
             finally
             {
