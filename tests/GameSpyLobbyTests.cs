@@ -17,25 +17,18 @@ using Xunit;
 namespace Influence.Tests
 {
     /// <summary>
-    /// Players meet through the lobby server (on 127.0.0.1, a port of its own) as the game's
-    /// screens drive the component; a game's host listens on UDP 22846.
+    /// The lobby server the tests' players meet through, on 127.0.0.1 and a port of its own.
     /// </summary>
-    [Collection("UDP 22846")]
-    public class GameSpyLobbyTests : IDisposable
+    static class Lobby
     {
-        readonly LobbyServer lobby = new LobbyServer(IPAddress.Loopback, 0);
+        static readonly LobbyServer server = new LobbyServer(IPAddress.Loopback, 0);
 
-        public GameSpyLobbyTests()
+        static Lobby()
         {
-            Environment.SetEnvironmentVariable("INFLUENCE_LOBBY_PORT", lobby.Port.ToString());
+            Environment.SetEnvironmentVariable("INFLUENCE_LOBBY_PORT", server.Port.ToString());
         }
 
-        public void Dispose()
-        {
-            lobby.Dispose();
-        }
-
-        static GameSpyPeerComponent LogIn(Game game, string nick)
+        internal static GameSpyPeerComponent LogIn(Game game, string nick)
         {
             GameSpyPeerComponent component = new GameSpyPeerComponent(game);
             component.Initialize();
@@ -43,7 +36,7 @@ namespace Influence.Tests
             return component;
         }
 
-        static void Until(Func<bool> done, params GameSpyPeerComponent[] components)
+        internal static void Until(Func<bool> done, params GameSpyPeerComponent[] components)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.Elapsed.TotalSeconds < 5)
@@ -53,11 +46,19 @@ namespace Influence.Tests
             }
             Assert.True(done());
         }
+    }
 
+    /// <summary>
+    /// Players meet in the lobby as the game's screens drive the component; a game's host listens
+    /// on UDP 22846.
+    /// </summary>
+    [Collection("UDP 22846")]
+    public class GameSpyLobbyTests
+    {
         [Fact]
         public void PlayersChatHostJoinReadyStartAndLeave()
         {
-            GameSpyPeerComponent ann = LogIn(null, "ann"), bob = LogIn(null, "bob");
+            GameSpyPeerComponent ann = Lobby.LogIn(null, "ann"), bob = Lobby.LogIn(null, "bob");
             List<string> annChat = new List<string>(), bobChat = new List<string>();
             ann.ChatMessageReceivedEvent += (s, e) => annChat.Add(e.Message);
             bob.ChatMessageReceivedEvent += (s, e) => bobChat.Add(e.Message);
@@ -66,14 +67,13 @@ namespace Influence.Tests
             bool started = false;
             bob.GameStartedByHostEvent += (s, e) => started = true;
 
-            Until(() => ann.PlayersInRoom.Length == 2 && bob.PlayersInRoom.Length == 2, ann, bob);
-            Assert.Equal(new[] { "ann", "bob" }, bob.PlayersInRoom.OrderBy(n => n));
+            Lobby.Until(() => ann.PlayersInRoom.Contains("bob") && bob.PlayersInRoom.Contains("ann") && bob.PlayersInRoom.Contains("bob"), ann, bob);
             ann.SendChatMessage("hi bob");
             bob.SendChatMessage("hi ann");
-            Until(() => annChat.Contains("bob: hi ann") && bobChat.Contains("ann: hi bob"), ann, bob);
+            Lobby.Until(() => annChat.Contains("bob: hi ann") && bobChat.Contains("ann: hi bob"), ann, bob);
 
             ann.StartServerWithSettings(new GameSettings { PlayerCount = 4, EgoCount = 2, TeamPlay = true, AILevel = 3, NeutralCount = 40 }, "");
-            Until(() => !(listed is null), ann, bob);
+            Lobby.Until(() => !(listed is null), ann, bob);
             Assert.Equal(("ann", 1, 4), (listed.Name, listed.NumPlayers, listed.MaxPlayers));
             Assert.Equal((2, true, false, 3, 40), (listed.EgoCount, listed.TeamPlay, listed.Respawn, listed.AILevel, listed.NeutralCount));
 
@@ -83,23 +83,27 @@ namespace Influence.Tests
                 LidgrenClientANL client = (LidgrenClientANL)bob.ConnectToServer(listed, "");
                 bob.StartServerWithSettings(new GameSettings(), "");
                 bob.Ready = true;
-                Until(() => ann.IsReady("bob") && listed.NumPlayers == 2 && client.Client.Status == NetConnectionStatus.Connected, ann, bob);
+                Lobby.Until(() => ann.IsReady("bob") && listed.NumPlayers == 2 && client.Client.Status == NetConnectionStatus.Connected, ann, bob);
                 Assert.False(ann.AllReady());
                 ann.Ready = true;
-                Until(() => ann.AllReady(), ann, bob);
+                Lobby.Until(() => ann.AllReady(), ann, bob);
                 ann.StartGame();
-                Until(() => started, ann, bob);
+                Lobby.Until(() => started, ann, bob);
                 string left = null;
                 ann.PlayerLeftRoomEvent += (s, e) => left = e.Nick;
                 bob.LeaveGameRoom();
-                Until(() => left == "bob", ann, bob);
+                Lobby.Until(() => left == "bob", ann, bob);
             }
             finally
             {
                 host.EndGame();
             }
         }
+    }
 
+    [Collection("Game window")]
+    public class GameSpyNickTests
+    {
         [Fact]
         public void TakenNickAsksForAnotherName()
         {
@@ -107,8 +111,10 @@ namespace Influence.Tests
             {
                 ScreenManager screens = new ScreenManager(game);
                 game.Components.Add(screens);
-                GameSpyPeerComponent ann = LogIn(null, "ann"), copy = LogIn(game, "Ann");
-                Until(() => screens.GetScreens().Any(s => s is NameEntryScreen), ann, copy);
+                GameSpyPeerComponent cy = Lobby.LogIn(null, "cy");
+                Lobby.Until(() => cy.PlayersInRoom.Contains("cy"), cy);
+                GameSpyPeerComponent copy = Lobby.LogIn(game, "Cy");
+                Lobby.Until(() => screens.GetScreens().Any(s => s is NameEntryScreen), cy, copy);
                 Assert.Empty(copy.PlayersInRoom);
             }
         }
