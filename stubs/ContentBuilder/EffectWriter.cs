@@ -54,37 +54,11 @@ namespace ContentBuilder
         public static void Write(string assetName, string xnbPath)
         {
             byte[] effect = Build(assetName);
-            WriteXnb(xnbPath, new[] { "EffectReader" }, 0, w =>
+            Xnb.Write(xnbPath, new[] { "EffectReader" }, w =>
             {
-                w.Write7BitEncodedInt(1);
                 w.Write(effect.Length);
                 w.Write(effect);
             });
-        }
-
-        /// <summary>
-        /// Writes an uncompressed DesktopGL .xnb: the type readers (of Microsoft.Xna.Framework.Content),
-        /// the count of shared resources, then what <paramref name="content"/> writes.
-        /// </summary>
-        internal static void WriteXnb(string path, string[] readers, int sharedResources, Action<BinaryWriter> content)
-        {
-            var body = new MemoryStream();
-            var w = new BinaryWriter(body);
-            w.Write7BitEncodedInt(readers.Length);
-            foreach (string reader in readers)
-            {
-                w.Write("Microsoft.Xna.Framework.Content." + reader);
-                w.Write(0);
-            }
-            w.Write7BitEncodedInt(sharedResources);
-            content(w);
-            w.Flush();
-            using var file = new BinaryWriter(File.Create(path));
-            file.Write("XNBd"u8);
-            file.Write((byte)5);
-            file.Write((byte)0);
-            file.Write(10 + (int)body.Length);
-            file.Write(body.ToArray());
         }
 
         /// <summary>The MGFX bytes of an effect of the table.</summary>

@@ -81,9 +81,8 @@ namespace ContentBuilder
             int vertexCount = (int)(vertices.Length / 32);
             byte[] effect = EffectWriter.Build(assetName.StartsWith("InstancedModels/") ? "InstancedModel" : "ComplexEffect");
 
-            EffectWriter.WriteXnb(xnbPath, new[] { "ModelReader", "VertexBufferReader", "IndexBufferReader", "EffectReader", "VertexDeclarationReader" }, 3, w =>
+            Xnb.Write(xnbPath, new[] { "ModelReader", "VertexBufferReader", "IndexBufferReader", "EffectReader", "VertexDeclarationReader" }, w =>
             {
-                w.Write7BitEncodedInt(1);
                 // One bone: no name, identity transform, no parent, no children.
                 w.Write(1u);
                 w.Write7BitEncodedInt(0);
@@ -135,7 +134,7 @@ namespace ContentBuilder
                 w.Write7BitEncodedInt(4);
                 w.Write(effect.Length);
                 w.Write(effect);
-            });
+            }, 3);
         }
     }
 }

@@ -10,23 +10,24 @@ namespace ContentBuilder
 {
     public static class Xnb
     {
-        const string Texture2DReader = "Microsoft.Xna.Framework.Content.Texture2DReader";
+        const string Texture2DReader = "Texture2DReader";
 
         /// <summary>
-        /// Writes an uncompressed DesktopGL .xnb: header, the type readers the object uses, no
-        /// shared resources, then the object (reader 1) that <paramref name="writeObject"/> writes.
+        /// Writes an uncompressed DesktopGL .xnb: header, the type readers the object uses (of Microsoft.Xna.Framework.Content), the count
+        /// of shared resources (written after the object), then the object (reader 1) that
+        /// <paramref name="writeObject"/> writes.
         /// </summary>
-        public static void Write(string path, string[] readers, Action<BinaryWriter> writeObject)
+        public static void Write(string path, string[] readers, Action<BinaryWriter> writeObject, int sharedResources = 0)
         {
             var body = new MemoryStream();
             var w = new BinaryWriter(body);
             w.Write7BitEncodedInt(readers.Length);
             foreach (string reader in readers)
             {
-                w.Write(reader);
+                w.Write("Microsoft.Xna.Framework.Content." + reader);
                 w.Write(0);
             }
-            w.Write7BitEncodedInt(0);
+            w.Write7BitEncodedInt(sharedResources);
             w.Write7BitEncodedInt(1);
             writeObject(w);
             w.Flush();
@@ -64,7 +65,7 @@ namespace ContentBuilder
         public static void WriteSound(string path)
         {
             const int rate = 22050, samples = rate / 20;
-            Write(path, new[] { "Microsoft.Xna.Framework.Content.SoundEffectReader" }, w =>
+            Write(path, new[] { "SoundEffectReader" }, w =>
             {
                 w.Write(18);
                 w.Write((short)1);
@@ -135,14 +136,14 @@ namespace ContentBuilder
 
             Write(path, new[]
             {
-                "Microsoft.Xna.Framework.Content.SpriteFontReader",
+                "SpriteFontReader",
                 Texture2DReader,
-                "Microsoft.Xna.Framework.Content.ListReader`1[[Microsoft.Xna.Framework.Rectangle, MonoGame.Framework]]",
-                "Microsoft.Xna.Framework.Content.RectangleReader",
-                "Microsoft.Xna.Framework.Content.ListReader`1[[System.Char]]",
-                "Microsoft.Xna.Framework.Content.CharReader",
-                "Microsoft.Xna.Framework.Content.ListReader`1[[Microsoft.Xna.Framework.Vector3, MonoGame.Framework]]",
-                "Microsoft.Xna.Framework.Content.Vector3Reader",
+                "ListReader`1[[Microsoft.Xna.Framework.Rectangle, MonoGame.Framework]]",
+                "RectangleReader",
+                "ListReader`1[[System.Char]]",
+                "CharReader",
+                "ListReader`1[[Microsoft.Xna.Framework.Vector3, MonoGame.Framework]]",
+                "Vector3Reader",
             }, w =>
             {
                 w.Write7BitEncodedInt(2);
