@@ -19,7 +19,7 @@ namespace NetworkStateManagement
         {
             AppDomain currentDomain = AppDomain.CurrentDomain;
             currentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
-            FCOptionsLocation.FILE_LOCATION = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlleNor/Influence/");
+            FCOptionsLocation.FILE_LOCATION = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "AlleNor/Influence/");
             using (NetworkStateManagementGame game = new NetworkStateManagementGame())
             {
                 game.Run();

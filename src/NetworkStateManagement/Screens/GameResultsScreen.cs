@@ -636,9 +636,7 @@ namespace NetworkStateManagement.Screens
                 if (_settings.teamInsignia[_winner] > 0)
                 {
                     newVictories = (ulong[])FCOptions.AllegianceVictories.Clone();
-                    // Unlike the other tables, this one is indexed by the insignia value without
-                    // subtracting 1.
-                    newVictories[_settings.teamInsignia[_winner]]++;
+                    newVictories[_settings.teamInsignia[_winner] - 1]++;
                     FCOptions.AllegianceVictories = (ulong[])newVictories.Clone();
                 }
 
