@@ -431,7 +431,7 @@ namespace Influence
             int[] hitem = new int[settings.PlayerCount + 1];
 
             for (int j = 0; j < hitem.Length; j++)
-                hitem[j] = flock.TeamCount(j-1);
+                hitem[j] = flock.TeamCount(j-1, true);
 
             return hitem;
         }
