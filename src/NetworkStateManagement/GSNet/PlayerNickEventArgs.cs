@@ -3,15 +3,15 @@ using System;
 namespace NetworkStateManagement.GSNet
 {
     /// <summary>
-    /// A player, by nick, who joined or left a room.
+    /// Event payload naming a player by nick, such as one who left the game room.
     /// </summary>
-    public class PlayerNickEventArgs : EventArgs
+    class PlayerNickEventArgs : EventArgs
     {
+        public string Nick { get; private set; }
+
         public PlayerNickEventArgs(string nick)
         {
             Nick = nick;
         }
-
-        public string Nick { get; private set; }
     }
 }

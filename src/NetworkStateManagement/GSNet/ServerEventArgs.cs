@@ -3,15 +3,15 @@ using System;
 namespace NetworkStateManagement.GSNet
 {
     /// <summary>
-    /// A server listed, updated or removed in the lobby's game list.
+    /// Event payload naming the listed server that was added, updated or removed.
     /// </summary>
-    internal class ServerEventArgs : EventArgs
+    class ServerEventArgs : EventArgs
     {
+        public GSServer Server { get; private set; }
+
         public ServerEventArgs(GSServer server)
         {
             Server = server;
         }
-
-        public GSServer Server { get; private set; }
     }
 }
