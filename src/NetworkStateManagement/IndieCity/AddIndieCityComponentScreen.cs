@@ -37,11 +37,13 @@ namespace NetworkStateManagement.IndieCity
         }
 
         /// <summary>
-        /// An ended session (no licence, no connection, the user's request...) takes the
-        /// component out, so no score is posted to it.
+        /// A game that has not been bought ends. Another ended session (no connection, the user's
+        /// request...) takes the component out, so no score is posted to it.
         /// </summary>
         void SessionEnded(IndieCityComponent.SessionEndReason reason)
         {
+            if (reason == IndieCityComponent.SessionEndReason.NO_LICENSE)
+                ScreenManager.Game.Exit();
             ScreenManager.Game.Components.Remove(component);
             ExitScreen();
         }
