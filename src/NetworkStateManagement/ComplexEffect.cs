@@ -38,17 +38,17 @@ namespace NetworkStateManagement
             Set("DirLight2DiffuseColor", lights.DirectionalLight2.DiffuseColor);
             Set("DirLight2SpecularColor", lights.DirectionalLight2.SpecularColor);
             Set("SpecularColor", lights.SpecularColor);
-            effect.Parameters["SpecularPower"]?.SetValue(4f);
+            effect.Parameters["SpecularPower"].SetValue(4f);
         }
 
         static void Set(string name, Vector3 value)
         {
-            effect.Parameters[name]?.SetValue(value);
+            effect.Parameters[name].SetValue(value);
         }
 
         static void Set(string name, Matrix value)
         {
-            effect.Parameters[name]?.SetValue(value);
+            effect.Parameters[name].SetValue(value);
         }
 
         public static Matrix World { set { Set("World", value); } }
@@ -56,10 +56,10 @@ namespace NetworkStateManagement
         public static Matrix Projection { set { Set("Projection", value); } }
         /// <summary>The eye position, for the specular highlight.</summary>
         public static Vector3 CameraPosition { set { Set("CameraPosition", value); } }
-        public static float Alpha { set { effect.Parameters["Alpha"]?.SetValue(value); } }
+        public static float Alpha { set { effect.Parameters["Alpha"].SetValue(value); } }
         public static Vector3 PrimaryColor { set { Set("PrimaryColor", value); } }
         public static Vector3 SecondaryColor { set { Set("SecondaryColor", value); } }
         public static Vector3 TertiaryColor { set { Set("TertiaryColor", value); } }
-        public static Texture2D Texture { set { effect.Parameters["Texture"]?.SetValue(value); } }
+        public static Texture2D Texture { set { effect.Parameters["Texture"].SetValue(value); } }
     }
 }
