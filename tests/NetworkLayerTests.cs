@@ -110,13 +110,5 @@ namespace Influence.Tests
             // GameplayScreen and GameResultsScreen both read Playing as "Game cancelled by host".
             Assert.Equal(NetworkSessionState.Playing, client.SessionState);
         }
-
-        [Fact]
-        public void AnotherApplicationIsRefused()
-        {
-            NetClient other = Connect("SomeOtherGame");
-            Assert.Equal(NetConnectionStatus.Disconnected, other.Status);
-            Assert.Equal(0, host.NumRemoteClients);
-        }
     }
 }

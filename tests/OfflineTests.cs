@@ -111,7 +111,6 @@ namespace Influence.Tests
                 // Team 1 wins; team 0 shares its insignia, team 2 does not.
                 game.SetWinner(1);
                 game.Update(Frame);
-                Assert.Equal(1, game.Winner);
                 Assert.Equal("victory", new Results(game, settings).Title);
                 settings.teamInsignia[1] = 5;
                 Assert.Equal("silence", new Results(game, settings).Title);

@@ -34,8 +34,10 @@ namespace Influence.Tests
         [Fact]
         public void ShipsDrawInEveryTechniqueAndFullTrailSystemsRefuseUntilParticlesAge()
         {
+            bool drawn = false;
             using var game = new OneFrame((game, gameTime) =>
             {
+                drawn = true;
                 GraphicsDevice device = game.GraphicsDevice;
                 var settings = new GameSettings(false) { PlayerCount = 1 };
                 var flock = new Flock(false, settings, 1);
@@ -76,6 +78,7 @@ namespace Influence.Tests
                 trails.Draw(gameTime);
             });
             game.RunOneFrame();
+            Assert.True(drawn);
         }
     }
 }

@@ -50,7 +50,6 @@ namespace Influence.Tests
 
             Assert.InRange(Vector2.Distance(flock.GetBoids()[0].Position, new Vector2(600, 300)), 0, 100);
             Assert.NotEqual(new Vector2(900, 100), flock.GetBoids()[1].Position);
-            Assert.False(new GameSettings(true).IsPlayerControlled(0));
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Influence.Tests
     /// starts it (DISPLAY must be set), driven in frames of a tenth of a second.
     /// </summary>
     [Collection("Game window")]
-    public class WindowKeysTests
+    public class WindowKeysTests : IDisposable
     {
         static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1));
 
@@ -40,13 +40,17 @@ namespace Influence.Tests
         /// One update with these keys held (MonoGame's keyboard state is the list its window
         /// events fill).
         /// </summary>
+        static List<Keys> HeldKeys => (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
         static void Step(ScreenManager manager, params Keys[] held)
         {
-            List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            keys.Clear();
-            keys.AddRange(held);
+            HeldKeys.Clear();
+            HeldKeys.AddRange(held);
             manager.Update(Frame);
         }
+
+        /// <summary>Lets the keys go, so the next test starts with none held.</summary>
+        public void Dispose() => HeldKeys.Clear();
 
         static void Press(ScreenManager manager, params Keys[] keys)
         {

@@ -46,7 +46,7 @@ namespace ContentBuilder
             for (int y = 0; y < height; y++)
                 for (int x = 0; x < width; x++)
                     if (x == 0 || y == 0 || x == width - 1 || y == height - 1)
-                        pixels.AsSpan((y * width + x) * 4, 4).Fill(128);
+                        new byte[] { 128, 128, 128, 255 }.CopyTo(pixels, (y * width + x) * 4);
             Write(path, new[] { Texture2DReader }, w => WriteTextureData(w, width, height, pixels));
         }
 
