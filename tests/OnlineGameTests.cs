@@ -51,6 +51,7 @@ namespace Influence.Tests
             guestPeer = Lobby.LogIn(null, guestNick);
             hostPeer = game.Components.OfType<GameSpyPeerComponent>().Single();
             hostPeer.Connect(hostNick);
+            Lobby.Until(() => hostPeer.PlayersInRoom.Contains(hostNick) && guestPeer.PlayersInRoom.Contains(guestNick), hostPeer, guestPeer);
             GSServer listed = null;
             guestPeer.ServerListAddEvent += (s, e) => { if (e.Server.Name == hostNick) listed = e.Server; };
             hostPeer.StartServerWithSettings(new GameSettings(true), "");
