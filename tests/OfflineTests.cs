@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using NetworkStateManagement;
@@ -138,6 +139,42 @@ namespace Influence.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("HOME", home);
+            }
+        }
+
+        [Fact]
+        public void SongsAreRecordedWithoutTheMusicVolumeAndReplayCutsHeldHalfStepNotes()
+        {
+            FCOptionsLocation.FILE_LOCATION = Directory.CreateTempSubdirectory().FullName + "/";
+            using (NetworkStateManagementGame game = WindowKeysTests.NewGame(out ScreenManager manager))
+            {
+                GameMusic.LoadContent(game);
+                FCOptions.MuteAudio = false;
+                GameSettings settings = new GameSettings(false);
+                Boid singer = new Boid(new BoidInfo { Team = 0, Position = new Vector2(500, 300) }, new Random(1), settings);
+                float Recorded(int musicVolume)
+                {
+                    FCOptions.MusicVolume = musicVolume;
+                    GameMusic live = new GameMusic(settings);
+                    live.ReportTeamSize(4, 0);
+                    live.ReportCapture(0, singer);
+                    for (int i = 0; i < 20; i++)
+                        live.Update(1 / 60f);
+                    return live.SongRecord[0].volume;
+                }
+                // Replay multiplies by the music volume as it plays.
+                Assert.Equal(Recorded(10), Recorded(5));
+
+                // A half-step note on step 1 fades early in step 2 and is cut off before its half.
+                GameMusic replay = new GameMusic(settings) { SongRecord = new[] { new NoteRecord(1, 0, 3, true, 1, 0), new NoteRecord(9, 0, 3, false, 1, 0) } };
+                var held = (System.Collections.Generic.List<SoundEffectInstance>)typeof(GameMusic).GetField("playbackSixteenthNotes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(replay);
+                for (int i = 0; i < 60 && replay.CurrentStep < 2; i++)
+                    replay.UpdatePlayback(1 / 60f);
+                Assert.Single(held);
+                for (int i = 0; i < 60 && replay.ElapsedTime < GameMusic.TimePerStep / 2; i++)
+                    replay.UpdatePlayback(1 / 60f);
+                Assert.Empty(held);
+                FCOptions.MusicVolume = 10;
             }
         }
 

@@ -72,6 +72,36 @@ namespace Influence.Tests
         }
 
         [Fact]
+        public void ANeutralShipSyncedAsNeutralKeepsItsInfluences()
+        {
+            var settings = new GameSettings(false) { PlayerCount = 2 };
+            var flock = new Flock(false, settings, 1);
+            flock.AddBoidFromInfo(new BoidInfo { Team = -1, Position = new Vector2(100, 100), Velocity = Vector2.UnitX });
+            Boid grey = flock.GetBoids()[0];
+            grey.Influences[1] = .5f;
+
+            // SyncGameDataScreen.WriteBoidInfo sends a neutral ship's team as the byte 255.
+            flock.SetBoidInfo(0, new BoidInfo { Team = 255, Position = grey.Position, Velocity = grey.Velocity }, null);
+
+            Assert.Equal((-1, .5f), (grey.Team, grey.Influences[1]));
+        }
+
+        [Fact]
+        public void ARemovedShipKeepsItsTeamAndLosesItsRing()
+        {
+            var settings = new GameSettings(false) { PlayerCount = 2 };
+            var flock = new Flock(false, settings, 1);
+            flock.AddBoidFromInfo(new BoidInfo { Team = 1, Position = new Vector2(100, 100), Velocity = Vector2.UnitX });
+            Boid ship = flock.GetBoids()[0];
+            var ring = new TargetRingParticle(ship, false);
+
+            flock.RemoveBoid(ship);
+
+            Assert.Equal(1, ship.Team);
+            Assert.True(ring.Dead);
+        }
+
+        [Fact]
         public void SeparateColorsKeepsThePlayersColourAndPartsTheOthers()
         {
             var settings = new GameSettings(false);

@@ -32,6 +32,14 @@ namespace Influence.Tests
         }
 
         [Fact]
+        public void AWordWiderThanTheBoundsIsKeptWhole()
+        {
+            Rectangle bounds = new Rectangle(0, 0, 50, 100);
+            Assert.Equal("abcdefghij", TextDrawer.TextDrawer.WrapWord("abcdefghij", MonoFont(), bounds).ToString());
+            Assert.Equal("aa\r\nbbbbbbbb", TextDrawer.TextDrawer.WrapWord("aa bbbbbbbb", MonoFont(), bounds).ToString());
+        }
+
+        [Fact]
         public void TextThatFitsIsLeftAlone()
         {
             Assert.Equal("aaa bbb", TextDrawer.TextDrawer.WrapWord("aaa bbb", MonoFont(), new Rectangle(0, 0, 500, 100)).ToString());

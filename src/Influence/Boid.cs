@@ -919,7 +919,7 @@ namespace Influence
 
             _velocity = info.Velocity;
 
-            if (info.Team != _team)
+            if ((info.Team == 255 ? -1 : info.Team) != _team)
             {
                 // Only a neutral ship picks up the new owner's ship type.
                 if (info.Team != 255 && _team == -1)
@@ -1000,9 +1000,14 @@ namespace Influence
             _shipType = type;
         }
 
+        /// <summary>
+        /// Set once the ship leaves its flock, so that its rings die with it.
+        /// </summary>
+        internal bool RingCleared { get; private set; }
+
         internal void ClearRing()
         {
-            _team = _team - 1;
+            RingCleared = true;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -18,9 +19,9 @@ namespace Influence
     {
         /// <summary>
         /// The count is shared by every instance; the finalizer and Clear subtract this manager's
-        /// particles from it.
+        /// particles from it. The finalizer runs on its own thread, so every change is atomic.
         /// </summary>
-        private static volatile int TotalParticles = 0;
+        private static int TotalParticles = 0;
         private static int _particleCap = 10000;
         public static int ParticleCap
         {
@@ -43,7 +44,7 @@ namespace Influence
         }
         ~ParticleManager()
         {
-            TotalParticles -= _particles.Count;
+            Interlocked.Add(ref TotalParticles, -_particles.Count);
         }
         
         public void AddParticle(Particle particle)
@@ -53,10 +54,10 @@ namespace Influence
             while (TotalParticles > ParticleCap && _particles.Count > 0 && !Locked)
             {
                 _particles.RemoveAt(0);
-                TotalParticles--;
+                Interlocked.Decrement(ref TotalParticles);
             }
             _particles.Add(particle);
-            TotalParticles++;
+            Interlocked.Increment(ref TotalParticles);
         }
 
         /// <summary>
@@ -66,7 +67,7 @@ namespace Influence
         {
             int before = _particles.Count;
             _particles.AddRange(collection);
-            TotalParticles += _particles.Count - before;
+            Interlocked.Add(ref TotalParticles, _particles.Count - before);
         }
         public virtual void Update(float deltaInSec)
         {
@@ -77,7 +78,7 @@ namespace Influence
                 if (_particles[i].Dead)
                 {
                     _particles.RemoveAt(i);
-                    TotalParticles--;
+                    Interlocked.Decrement(ref TotalParticles);
                 }
             }
         }
@@ -98,7 +99,7 @@ namespace Influence
 
         internal void Clear()
         {
-            TotalParticles -= _particles.Count;
+            Interlocked.Add(ref TotalParticles, -_particles.Count);
             _particles.Clear();
         }
     }

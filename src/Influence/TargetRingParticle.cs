@@ -49,8 +49,8 @@ namespace Influence
         {
             get
             {
-                // The ring is removed as soon as the target boid changes team.
-                return (_target.Team != _team);
+                // The ring is removed as soon as the target boid changes team or leaves its flock.
+                return (_target.Team != _team || _target.RingCleared);
             }
         }
 

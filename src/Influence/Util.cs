@@ -117,14 +117,14 @@ namespace Influence
             float mid = value * (1 - saturation * (hueP));
             float otra = value * (1 - saturation * (1 - hueP));
 
-            switch (x)
+            // Hue 255 lands on sector 6 with fraction 0, which is sector 0: red again.
+            switch (x % 6)
             {
                 case 0: r = value; g = otra; b = m; break;
                 case 1: r = mid; g = value; b = m; break;
                 case 2: r = m; g = value; b = otra; break;
                 case 3: r = m; g = mid; b = value; break;
                 case 4: r = otra; g = m; b = value; break;
-                // This covers sector 5 and also hue 255, which lands on sector 6 with fraction 0.
                 default: r = value; g = m; b = mid; break;
             }
 
@@ -171,11 +171,11 @@ namespace Influence
             float z = xyz.Z / 108.883f;
 
             if (x > 0.008856f) x = (float)Math.Pow(x, 1.0 / 3);
-            else x = (7.787f * x) + 0;
+            else x = (7.787f * x) + 16f / 116;
             if (y > 0.008856f) y = (float)Math.Pow(y, 1.0 / 3);
-            else y = (7.787f * y) + 0;
+            else y = (7.787f * y) + 16f / 116;
             if (z > 0.008856f) z = (float)Math.Pow(z, 1.0 / 3);
-            else z = (7.787f * z) + 0;
+            else z = (7.787f * z) + 16f / 116;
 
             float L = (116f * y) - 16f;
             float a = 500f * (x - y);
@@ -191,11 +191,11 @@ namespace Influence
             float z = y - (lab.Z / 200f);
 
             if (Math.Pow(y, 3) > 0.008856f) y = (float)Math.Pow(y, 3);
-            else y = (y - 0) / 7.787f;
+            else y = (y - 16f / 116) / 7.787f;
             if (Math.Pow(x, 3) > 0.008856f) x = (float)Math.Pow(x, 3);
-            else x = (x - 0) / 7.787f;
+            else x = (x - 16f / 116) / 7.787f;
             if (Math.Pow(z, 3) > 0.008856f) z = (float)Math.Pow(z, 3);
-            else z = (z - 0) / 7.787f;
+            else z = (z - 16f / 116) / 7.787f;
 
             float X = 95.047f * x;
             float Y = 100f * y;

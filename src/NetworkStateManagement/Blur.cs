@@ -73,7 +73,11 @@ namespace NetworkStateManagement
             vp.Width = GraphicsDevice.DisplayMode.Width; vp.Height = GraphicsDevice.DisplayMode.Height;
             GraphicsDevice.Viewport = vp;
             if (resolveTarget.Width != vp.Width || resolveTarget.Height != vp.Height) //vp is the wrong size, probably from non-fullscreen.  Ignore this draw call.
+            {
+                // Still Active, so the screen manager copies the scene out unblurred.
+                GraphicsDevice.Viewport = oldVP;
                 return;
+            }
 
             // The grid is left out whenever any of these four screens is on top with a zoom above
             // 1.
@@ -119,10 +123,10 @@ namespace NetworkStateManagement
                                    gaussianBlurEffect, GraphicsDevice);
 
 
-                // This overwrites resolveTarget with the horizontally blurred half-size image,
-                // upscaled. After a blurred Draw, ResolveTarget no longer holds the original
-                // scene.
-                DrawFullscreenQuad(renderTarget2, resolveTarget,
+                // This overwrites resolveTarget with the blurred half-size image, upscaled, for
+                // the second round. After a blurred Draw, ResolveTarget no longer holds the
+                // original scene.
+                DrawFullscreenQuad(renderTarget1, resolveTarget,
                                    null, GraphicsDevice);
 
 

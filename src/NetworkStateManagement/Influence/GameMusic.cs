@@ -231,9 +231,9 @@ namespace NetworkStateManagement.Influence
                 }
             }
 
-            // During the first 0.15 s of a step, held half-step notes fade by ten percent per
+            // During the first 0.1 s of a step, held half-step notes fade by ten percent per
             // update; later in the first half of the step they are cut off.
-            if (ElapsedTime < 0.15f)
+            if (ElapsedTime < 0.1f)
             {
                 foreach (SoundEffectInstance sei in playbackSixteenthNotes)
                     if (sei.State == SoundState.Playing)
@@ -267,10 +267,10 @@ namespace NetworkStateManagement.Influence
                         SixteenthNotes[i].Pan = halfSingers[CurrentStep, i].GetPan();
                         if (!FCOptions.MuteAudio)
                             SixteenthNotes[i].Play();
-                        // Notes are recorded even while muted, so a muted game still produces a
-                        // replayable song.
+                        // Notes are recorded even while muted, and without the music volume,
+                        // which replay applies, so a muted game still produces a replayable song.
                         lastPlayed[i] = halfSteps[CurrentStep, i];
-                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], true, SixteenthNotes[i].Volume, halfSingers[CurrentStep, i].GetGlobalPan()));
+                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], true, (float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]], halfSingers[CurrentStep, i].GetGlobalPan()));
                     }
                 }
                 PlayedHalfStep = true;
@@ -287,7 +287,7 @@ namespace NetworkStateManagement.Influence
                         if (!FCOptions.MuteAudio)
                             Notes[teamTimbres[i], currentSong[CurrentStep, i]].Play((float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]] * FCOptions.MusicVolume / 10f, 0f, singers[CurrentStep, i].GetPan());
                         lastPlayed[i] = currentSong[CurrentStep, i];
-                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], false, (float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]] * FCOptions.MusicVolume / 10f, singers[CurrentStep, i].GetGlobalPan()));
+                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], false, (float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]], singers[CurrentStep, i].GetGlobalPan()));
                     }
                 }
                 // Capture counts are per step, so a burst of captures only spills into half steps
@@ -295,7 +295,7 @@ namespace NetworkStateManagement.Influence
                 for (int i = 0; i < recentCaps.Length; i++)
                     recentCaps[i] = 0;
             }
-            if (ElapsedTime < 0.15f)
+            if (ElapsedTime < 0.1f)
             {
                 foreach (SoundEffectInstance sei in SixteenthNotes)
                     if (sei != null && sei.State == SoundState.Playing)

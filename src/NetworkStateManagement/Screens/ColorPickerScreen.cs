@@ -227,7 +227,8 @@ namespace NetworkStateManagement.Screens
             float q = value * (1.0f - (saturation * f));
             float t = value * (1.0f - (saturation * (1.0f - f)));
 
-            switch (i)
+            // Index 255, where hueTimesSixty is exactly 6.0, is sector 0 again: red.
+            switch (i % 6)
             {
                 case 0:
                     first = value;
@@ -259,8 +260,7 @@ namespace NetworkStateManagement.Screens
                     third = value;
                     break;
 
-                // Sector 5 and also index 255, where hueTimesSixty is exactly 6.0, land here and
-                // give the red-magenta end.
+                // Sector 5 gives the red-magenta end.
                 default:
                     first = value;
                     second = p;

@@ -363,15 +363,15 @@ namespace NetworkStateManagement.Screens
             if (X > .008856f)
                 X = (float)Math.Pow(X, 1.0 / 3);
             else
-                X = 7.787f * X + 0;
+                X = 7.787f * X + 16f / 116;
             if (Y > .008856f)
                 Y = (float)Math.Pow(Y, 1.0 / 3);
             else
-                Y = 7.787f * Y + 0;
+                Y = 7.787f * Y + 16f / 116;
             if (Z > .008856f)
                 Z = (float)Math.Pow(Z, 1.0 / 3);
             else
-                Z = 7.787f * Z + 0;
+                Z = 7.787f * Z + 16f / 116;
 
             float L = 116 * Y - 16;
             float a = 500 * (X - Y);
@@ -390,15 +390,15 @@ namespace NetworkStateManagement.Screens
             if (Math.Pow(Y, 3) > .008856f)
                 Y = (float)Math.Pow(Y, 3);
             else
-                Y = (Y - 0) / 7.787f;
+                Y = (Y - 16f / 116) / 7.787f;
             if (Math.Pow(X, 3) > .008856f)
                 X = (float)Math.Pow(X, 3);
             else
-                X = (X - 0) / 7.787f;
+                X = (X - 16f / 116) / 7.787f;
             if (Math.Pow(Z, 3) > .008856f)
                 Z = (float)Math.Pow(Z, 3);
             else
-                Z = (Z - 0) / 7.787f;
+                Z = (Z - 16f / 116) / 7.787f;
 
             float x = 95.047f * X;
             float y = 100.000f * Y;
