@@ -106,6 +106,7 @@ namespace Influence.Tests
             LidgrenClientANL client = new LidgrenClientANL(Connect("TeldaLixInfluence"));
             Assert.Equal(1, host.NumRemoteClients);
             host.EndGame();
+            Assert.Equal(NetworkSessionState.Ended, host.SessionState);
             Until(() => client.GetData() == null && client.SessionState != NetworkSessionState.Lobby);
             // GameplayScreen and GameResultsScreen both read Playing as "Game cancelled by host".
             Assert.Equal(NetworkSessionState.Playing, client.SessionState);

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using NetworkStateManagement;
+using NetworkStateManagement.GSNet;
 using NetworkStateManagement.Influence;
 using NetworkStateManagement.Screens;
 using Xunit;
@@ -106,8 +107,11 @@ namespace Influence.Tests
                     game.Update(Frame);
                 Results none = new Results(game, settings);
                 manager.AddScreen(none, null);
+                ulong won = FCOptions.BoidsWon;
                 none.LoadContent();
                 Assert.Equal("silence", none.Title);
+                // The player's one ship, not the five grey ones, counts toward the ships won.
+                Assert.Equal(won, FCOptions.BoidsWon);
 
                 // Team 1 wins; team 0 shares its insignia, team 2 does not.
                 game.SetWinner(1);
@@ -175,6 +179,36 @@ namespace Influence.Tests
                     replay.UpdatePlayback(1 / 60f);
                 Assert.Empty(held);
                 FCOptions.MusicVolume = 10;
+            }
+        }
+
+        [Fact]
+        public void TitlesSetTheSharedTitleFontBackOnceDrawn()
+        {
+            using (NetworkStateManagementGame game = WindowKeysTests.NewGame(out ScreenManager manager))
+            {
+                float spacing = manager.TitleFont.Spacing;
+                foreach (GameScreen screen in new GameScreen[] { new GSTitleLobbyScreen(), new AchievementListScreen(), new TutorialColorPickerScreen(new GameSettings(false), null) })
+                {
+                    manager.AddScreen(screen, null);
+                    screen.Draw(Frame);
+                    Assert.Equal(spacing, manager.TitleFont.Spacing);
+                }
+            }
+        }
+
+        [Fact]
+        public void MenusFreeTheTexturesOfTheirOwnContentWhenRemoved()
+        {
+            using (NetworkStateManagementGame game = WindowKeysTests.NewGame(out ScreenManager manager))
+            {
+                foreach ((GameScreen screen, string field) in new (GameScreen, string)[] { (new MainMenuScreen(), "ring"), (new GSTitleLobbyScreen(), "grid") })
+                {
+                    manager.AddScreen(screen, null);
+                    Texture2D texture = (Texture2D)screen.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+                    manager.RemoveScreen(screen);
+                    Assert.True(texture.IsDisposed);
+                }
             }
         }
 

@@ -131,6 +131,52 @@ namespace Influence.Tests
         }
 
         [Fact]
+        public void AGuestWhoseWaitRunsOutAsTheGameArrivesStillStarts()
+        {
+            // Screens of their own, so that the games running now take none of the messages.
+            ScreenManager host = new ScreenManager(game), guest = new ScreenManager(game);
+            host.Initialize();
+            guest.Initialize();
+            FCOptions.Name = guestNick;
+            guest.AddScreen(new SyncGameDataScreen(client, new GameSettings(true) { PlayerCount = 2 }), null);
+            guest.Update(Frame);
+            FCOptions.Name = hostNick;
+            host.AddScreen(new SyncGameDataScreen(server, atHost.Settings), null);
+            for (int i = 0; i < 10; i++)
+            {
+                host.Update(Frame);
+                Thread.Sleep(20);
+            }
+
+            // The guest's three seconds run out in the frame that brings the game.
+            guest.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(4)));
+            for (int i = 0; i < 100 && (Top<GameplayScreen>(host) == null || Top<GameplayScreen>(guest) == null); i++)
+            {
+                foreach (ScreenManager screens in new[] { host, guest })
+                {
+                    screens.Update(Frame);
+                    screens.Draw(Frame);
+                }
+                Thread.Sleep(5);
+            }
+            Assert.NotNull(Top<GameplayScreen>(host));
+            Assert.NotNull(Top<GameplayScreen>(guest));
+        }
+
+        [Fact]
+        public void AnOnlineGameWithNoWinnerHasItsResults()
+        {
+            InfluenceGame played = new InfluenceGame(true, atHost.Settings, game);
+            played.LoadContent(game.Content, game.GraphicsDevice, game);
+            played.SetFlock(atHost.GetFlock());
+            for (int i = 0; i < 3; i++)
+                played.Update(Frame);
+            GameResultsScreen results = new GameResultsScreen(played, server, atHost.Settings);
+            hostScreens.AddScreen(results, null);
+            Assert.Contains(results, hostScreens.GetScreens());
+        }
+
+        [Fact]
         public void ResyncPlayerLeftAndHostCancel()
         {
             // A game frame with 255 teams asks the guest to synchronize again.

@@ -142,9 +142,11 @@ namespace NetworkStateManagement
         }
 
         public override void UnloadContent() { // dispose of non-content game objects
-            component.ChatMessageReceivedEvent -= ChatMessageReceived;
+            if (component != null) {
+                component.ChatMessageReceivedEvent -= ChatMessageReceived;
 
-            component.PlayerLeftRoomEvent -= PlayerLeft;
+                component.PlayerLeftRoomEvent -= PlayerLeft;
+            }
         }
 
         #endregion
@@ -423,7 +425,7 @@ namespace NetworkStateManagement
                     }
                     chatBuffer = "";
                     chatting = false;
-                } else if (networkSession != null) {
+                } else if (networkSession != null && component != null) {
                     chatting = true;
                     textInput.clearBuffer();
                 }

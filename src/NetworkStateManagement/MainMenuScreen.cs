@@ -150,6 +150,7 @@ namespace NetworkStateManagement
         /// </summary>
         public override void UnloadContent()
         {
+            content.Unload();
             base.UnloadContent();
         }
 

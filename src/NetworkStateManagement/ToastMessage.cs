@@ -64,8 +64,8 @@ namespace NetworkStateManagement
             {
                 if (fromTop)
                 {
-                    // Clicks count only in a 100-pixel band around the box, 50 to 150 when drawn
-                    // at the top and 450 to 550 otherwise, matching the Y of 50 or 500 where the
+                    // Clicks count only in a 100-pixel band on the box, 50 to 150 when drawn at
+                    // the top and 500 to 600 otherwise, matching the Y of 50 or 500 where the
                     // grid is drawn.
                     if (input.CurrentMouseState.Y > 50 && input.CurrentMouseState.Y < 150)
                     {
@@ -75,7 +75,7 @@ namespace NetworkStateManagement
                 }
                 else
                 {
-                    if (input.CurrentMouseState.Y > 450 && input.CurrentMouseState.Y < 550)
+                    if (input.CurrentMouseState.Y > 500 && input.CurrentMouseState.Y < 600)
                     {
                         wasClicked = true;
                         timeLeft = 0;

@@ -60,8 +60,8 @@ namespace NetworkStateManagement.GSNet
         }
         
         /// <summary>
-        /// Equality compares the native server handles. This throws on a null operand, and
-        /// GetHashCode does not follow this equality.
+        /// Equality compares the native server handles, as GetHashCode does. This throws on a
+        /// null operand.
         /// </summary>
         public static bool operator ==(GSServer l, GSServer r)
         {
@@ -84,7 +84,7 @@ namespace NetworkStateManagement.GSNet
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _SBServer.getCPtr(server).Handle.GetHashCode();
         }
     }
 }

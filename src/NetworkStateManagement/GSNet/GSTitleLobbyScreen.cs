@@ -154,6 +154,7 @@ namespace NetworkStateManagement.GSNet
             component.ServerListAddEvent -= new EventHandler<ServerEventArgs>(AddServer);
             component.ServerListRemoveEvent -= new EventHandler<ServerEventArgs>(RemoveServer);
             component.ServerListUpdateEvent -= new EventHandler<ServerEventArgs>(UpdateServer);
+            content.Unload();
 
             base.UnloadContent();
         }
@@ -464,7 +465,7 @@ namespace NetworkStateManagement.GSNet
             origin.Y -= transOffset * 512;
 
             SpriteFont hack = ScreenManager.TitleFont;
-            // Narrows the shared title font's spacing for this title.
+            // Narrows the shared title font's spacing for this title; set back once it is drawn.
             hack.Spacing -= 30;
             Vector2 titleOrigin = hack.MeasureString(MenuTitle) / 2;
 
@@ -483,6 +484,7 @@ namespace NetworkStateManagement.GSNet
             changeName.Draw(this, new Vector2(900, (ScreenManager.Font.LineSpacing / 2) + 532), SelectedEntry == MenuEntries.IndexOf(changeName) ? 0 : 2, gameTime);
 
             spriteBatch.DrawString(hack, MenuTitle, origin, textCol, 0, titleOrigin, 1f, 0, 0);
+            hack.Spacing += 30;
 
             //Grids
             spriteBatch.Draw(FCOptions.DarkBG ? gridB : grid, new Vector2(533, 262) - gSize, color);

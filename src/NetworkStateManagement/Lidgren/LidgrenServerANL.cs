@@ -145,7 +145,7 @@ namespace NetworkStateManagement.Lidgren
 
         public void EndGame() {
             server.Shutdown("GameOver");
-            state = NetworkSessionState.Playing;
+            state = NetworkSessionState.Ended;
         }
 
         public void ReturnToLobby() {

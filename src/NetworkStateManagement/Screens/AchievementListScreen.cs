@@ -186,7 +186,7 @@ namespace NetworkStateManagement.Screens
             Color c2 = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
             vi.Y -= pos * 512;
             SpriteFont font = ScreenManager.TitleFont;
-            // Changes the shared title font's spacing in place on every draw call.
+            // Narrows the shared title font's spacing for this title; set back once it is drawn.
             font.Spacing -= 15;
             Vector2 strSize = font.MeasureString(MenuTitle) / 2;
 
@@ -194,6 +194,7 @@ namespace NetworkStateManagement.Screens
             back.Draw(this, new Vector2(35, 580 + (100 * pos)), (SelectedEntry == MenuEntries.IndexOf(back)) ? 0 : 2, gameTime);
 
             this.ScreenManager.SpriteBatch.DrawString(font, MenuTitle, vi, c2, 0, strSize, 1, 0, 0);
+            font.Spacing += 15;
 
 
             this.ScreenManager.SpriteBatch.Draw(FCOptions.DarkBG ? gridB : grid, new Vector2(533, 369) - gSize, c);

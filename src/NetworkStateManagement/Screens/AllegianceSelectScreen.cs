@@ -68,6 +68,7 @@ namespace NetworkStateManagement.Screens
         int[] pOrder;
         ulong[] victories;
         ulong maxVictories;
+        Texture2D ChartTexture;
 
         int selectedPiePiece;
         int selectedGraphBar;
@@ -220,8 +221,9 @@ namespace NetworkStateManagement.Screens
             var victorySorted = new List<ulong>(victories);
             victorySorted.Sort();
             victorySorted.Reverse();
-            // The tallest victory bar is scaled to the full 100 px height.
-            maxVictories = victorySorted[0];
+            // The tallest victory bar is scaled to the full 100 px height; with no victories yet
+            // every bar stays flat.
+            maxVictories = Math.Max(victorySorted[0], 1);
             for (int i = 0; i < 16; i++)
             {
                 pRanks[i] = presenceSorted.IndexOf(presences[i]);
@@ -412,6 +414,13 @@ namespace NetworkStateManagement.Screens
             base.HandleInput(input);
         }
 
+        public override void UnloadContent()
+        {
+            if (ChartTexture != null)
+                ChartTexture.Dispose();
+            base.UnloadContent();
+        }
+
         /// <summary>
         /// Draws the allegiance selection screen.
         /// </summary>
@@ -484,7 +493,8 @@ namespace NetworkStateManagement.Screens
                         // slice and 100 for the rest. The described slice fills the full 120 px
                         // box; the others are inset by 10 px to 100 px. Percent times 3.6 gives
                         // degrees. The -90 offset starts the pie at the top.
-                        cgp.FillPie(new SolidBrush(System.Drawing.Color.FromArgb(pOrder[i2] == descriptionToDisplay ? 255 : pOrder[i2] == selectedPiePiece ? 200 : 100, ChartColors[i2])),
+                        using (SolidBrush slice = new SolidBrush(System.Drawing.Color.FromArgb(pOrder[i2] == descriptionToDisplay ? 255 : pOrder[i2] == selectedPiePiece ? 200 : 100, ChartColors[i2])))
+                            cgp.FillPie(slice,
                                         pOrder[i2] == descriptionToDisplay ? 0 : 10, pOrder[i2] == descriptionToDisplay ? 0 : 10,
                                         pOrder[i2] == descriptionToDisplay ? 120 : 100, pOrder[i2] == descriptionToDisplay ? 120 : 100,
                                         (p * 3.6f) - 90, presences[pOrder[i2]] * 3.6f);
@@ -497,12 +507,18 @@ namespace NetworkStateManagement.Screens
                     cp1.Width = 1f;
                     cp1.Alignment = PenAlignment.Inset;
                     cgp.DrawPie(cp1, 0, 0, 120, 120, (gp * 3.6f) - 90, presences[descriptionToDisplay] * 3.6f);
+                    cp1.Dispose();
+                    cgp.Dispose();
                     // The GDI+ bitmap is encoded to PNG in memory and read back as a Texture2D.
-                    // This happens on every frame.
+                    // This happens on every frame, and frees the previous frame's texture.
                     Stream ChartStream = new MemoryStream();
                     chart.Save(ChartStream, ImageFormat.Png);
+                    chart.Dispose();
                     ChartStream.Position = 0;
-                    Texture2D ChartTexture = Texture2D.FromStream(ScreenManager.GraphicsDevice, ChartStream);
+                    if (ChartTexture != null)
+                        ChartTexture.Dispose();
+                    ChartTexture = Texture2D.FromStream(ScreenManager.GraphicsDevice, ChartStream);
+                    ChartStream.Dispose();
                     spriteBatch.Draw(ChartTexture, new Vector2(137 - ChartTexture.Width / 2, 472 - ChartTexture.Height / 2), selectColor);
                     string perc = presences[descriptionToDisplay].ToString("#0.0") + "%";
                     string ord = GetOrdinal(pRanks[descriptionToDisplay] + 1);

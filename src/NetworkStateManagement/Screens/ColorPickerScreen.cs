@@ -55,7 +55,7 @@ namespace NetworkStateManagement.Screens
 
         /// <summary>
         /// Multiplayer without a network session or GameSpy component; "play" is relabelled "host"
-        /// in LoadContent, and play_Selected then calls GSComponent, which stays null on this path.
+        /// in LoadContent, which also finds the game's GameSpy component for play_Selected.
         /// </summary>
         public ColorPickerScreen(bool multiplayer)
             : this()
@@ -83,7 +83,8 @@ namespace NetworkStateManagement.Screens
         }
         /// <summary>
         /// Every public constructor chains here, so networkSession is always still null at this
-        /// point and customizeAdversaries is always added to MenuEntries.
+        /// point and customizeAdversaries is always added to MenuEntries; LoadContent takes it out
+        /// again for a joining client.
         /// </summary>
         private ColorPickerScreen()
             : base("customize")
@@ -294,6 +295,10 @@ namespace NetworkStateManagement.Screens
             // The play entry reads "host" when multiplayer has no session and "join" when it has
             // one.
             play.Text = multiplayer ? (networkSession == null ? "host" : "join") : "play";
+            if (networkSession != null)
+                MenuEntries.Remove(customizeAdversaries);
+            foreach (GameComponent gc in ScreenManager.Game.Components)
+                if (GSComponent == null && gc is GameSpyPeerComponent) GSComponent = gc as GameSpyPeerComponent;
 
             finalSettings = new GameSettings(multiplayer);
             finalSettings.EgoCount = multiplayer ? FCOptions.MultiEgoCount : FCOptions.SingleEgoCount;

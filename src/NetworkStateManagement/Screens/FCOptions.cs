@@ -612,9 +612,8 @@ namespace NetworkStateManagement.Screens
                 if (!Directory.Exists(FCOptionsLocation.FILE_LOCATION))
                     Directory.CreateDirectory(FCOptionsLocation.FILE_LOCATION);
             }
-            FileStream write_stream = new FileStream(FCOptionsLocation.FILE_LOCATION + "options.dat", FileMode.Create, FileAccess.Write);
-            serializer.Serialize(write_stream, _options);
-            write_stream.Close();
+            using (FileStream write_stream = new FileStream(FCOptionsLocation.FILE_LOCATION + "options.dat", FileMode.Create, FileAccess.Write))
+                serializer.Serialize(write_stream, _options);
         }
 
         /// <summary>

@@ -575,9 +575,10 @@ namespace NetworkStateManagement.Screens
             int most = 0;
             for (int i = 0; i < _game.history.Count; i++)
             {
-                if (_game.history[i][_settings.ActiveTeam] > most)
+                // Column 0 is the neutral team; team t is column t + 1.
+                if (_game.history[i][_settings.ActiveTeam + 1] > most)
                 {
-                    most = _game.history[i][_settings.ActiveTeam];
+                    most = _game.history[i][_settings.ActiveTeam + 1];
                 }
             }
             // The highest count the local team ever reached, minus the one it starts with, is
@@ -610,9 +611,9 @@ namespace NetworkStateManagement.Screens
                 for (int i = 0; i < _settings.PlayerCount; i++)
                 {
                     // Every other allegiance is counted against the winner's allegiance. An
-                    // insignia of 0 means no allegiance and is skipped on both sides. This assumes
-                    // _winner is 0 or more.
-                    if (_settings.teamInsignia[i] > 0 && _settings.teamInsignia[_winner] > 0 &&
+                    // insignia of 0 means no allegiance and is skipped on both sides, as is a game
+                    // with no winner.
+                    if (_winner >= 0 && _settings.teamInsignia[i] > 0 && _settings.teamInsignia[_winner] > 0 &&
                         _settings.teamInsignia[i] != _settings.teamInsignia[_winner])
                     {
                         newPop[_settings.teamInsignia[i] - 1][_settings.teamInsignia[_winner] - 1]++;
@@ -633,7 +634,7 @@ namespace NetworkStateManagement.Screens
                 FCOptions.AllegiancesSeen = (ulong[])newVictories.Clone();
 
                 // allegiance victories
-                if (_settings.teamInsignia[_winner] > 0)
+                if (_winner >= 0 && _settings.teamInsignia[_winner] > 0)
                 {
                     newVictories = (ulong[])FCOptions.AllegianceVictories.Clone();
                     newVictories[_settings.teamInsignia[_winner] - 1]++;
@@ -776,6 +777,8 @@ namespace NetworkStateManagement.Screens
 
         public override void UnloadContent()
         {
+            basicEffect.Dispose();
+            brush.Dispose();
             foreach (GameComponent g in ScreenManager.Game.Components)
             {
                 if (g is GameSpyPeerComponent)

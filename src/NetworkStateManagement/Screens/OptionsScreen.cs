@@ -328,7 +328,7 @@ namespace NetworkStateManagement.Screens
         public void Draw(SpriteBatch spriteBatch, SpriteFont font, float alpha)
         {
             Color color = ((IsMouseOver ? FCOptions.DarkBG ? Color.White : Color.Black : FCOptions.DarkBG ? Color.White : Color.Black)
-                * (IsMouseOver ? 1f : .5f * alpha));
+                * ((IsMouseOver ? 1f : .5f) * alpha));
 
             Vector2 sizeOfText = font.MeasureString(title);
             spriteBatch.DrawString(font, title, textPos - new Vector2(sizeOfText.X, sizeOfText.Y / 2), color);

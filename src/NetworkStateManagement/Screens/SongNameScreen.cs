@@ -98,10 +98,9 @@ namespace NetworkStateManagement.Screens
                 while (System.IO.File.Exists(path + "/" + count + ".igr"))
                     count++;
                 path = path + "/" + enteredName + ".igr";
-                FileStream stream = new FileStream(path,
-                    System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                serializer.Serialize(stream, gameMusic.SongRecord);
-                stream.Close();
+                using (FileStream stream = new FileStream(path,
+                    System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                    serializer.Serialize(stream, gameMusic.SongRecord);
 
                 // With a list given, the saved entry is taken out of it; otherwise the entry is
                 // renamed in place to the new file name.

@@ -135,7 +135,9 @@ namespace NetworkStateManagement.Screens
                     {
                         if (buffer.ReadByte() == 0)
                         {
-                            if (buffer.ReadByte() == 200)
+                            // A ready signal is the two bytes 0, 200; a player's info sent again
+                            // goes on past them.
+                            if (buffer.ReadByte() == 200 && buffer.AtEndOfStream)
                                 readyCount++;
                         }
                         buffer = session.GetData();
@@ -202,7 +204,8 @@ namespace NetworkStateManagement.Screens
                                         flock.AddBoidFromInfo(ReadBoidInfo(buffer));
                                     }
 
-                                    step++;
+                                    // Ready, even when the time-out sent this step back this frame.
+                                    step = 2;
                                 }
                             }
                             catch (EndOfStreamException) { }

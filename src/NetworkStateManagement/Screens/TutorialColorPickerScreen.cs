@@ -164,8 +164,7 @@ namespace NetworkStateManagement.Screens
             position.Y -= toggleVal * 512;
 
             SpriteFont font = ScreenManager.TitleFont;
-            // This changes the shared TitleFont's Spacing in place and is not restored here, so
-            // the change carries into later draws.
+            // Narrows the shared title font's spacing for this title; set back once it is drawn.
             font.Spacing -= 10;
             Vector2 center = font.MeasureString(MenuTitle) / 2;
 
@@ -201,6 +200,7 @@ namespace NetworkStateManagement.Screens
 
      
             spriteBatch.DrawString(font, MenuTitle, position, col2, 0, center, 1.0f, SpriteEffects.None, 0);
+            font.Spacing += 10;
                    
             // The preview ring uses the same halved index as the saved colour, so it shows exactly
             // what continue will store.
