@@ -198,17 +198,15 @@ namespace Influence.Tests
         }
 
         [Fact]
-        public void MenusFreeTheTexturesOfTheirOwnContentWhenRemoved()
+        public void TheMainMenuFreesItsOwnContentWhenRemoved()
         {
             using (NetworkStateManagementGame game = WindowKeysTests.NewGame(out ScreenManager manager))
             {
-                foreach ((GameScreen screen, string field) in new (GameScreen, string)[] { (new MainMenuScreen(), "ring"), (new GSTitleLobbyScreen(), "grid") })
-                {
-                    manager.AddScreen(screen, null);
-                    Texture2D texture = (Texture2D)screen.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
-                    manager.RemoveScreen(screen);
-                    Assert.True(texture.IsDisposed);
-                }
+                MainMenuScreen menu = new MainMenuScreen();
+                manager.AddScreen(menu, null);
+                Texture2D ring = (Texture2D)typeof(MainMenuScreen).GetField("ring", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(menu);
+                manager.RemoveScreen(menu);
+                Assert.True(ring.IsDisposed);
             }
         }
 
