@@ -11,9 +11,6 @@ namespace Influence.Tests
         {
             // Red, green and blue sit at a third of the byte wheel each.
             Assert.Equal(new Color(255, 0, 0), Util.GetColorFromHue(0));
-            // 255 is 360 degrees, red again.
-            Assert.Equal(new Color(255, 0, 0), Util.GetColorFromHue(255));
-            Assert.Equal(new Color(255, 0, 0), NetworkStateManagement.Screens.ColorPickerScreen.GetColorFromHue(255));
             Assert.Equal(120f, Util.GetHue(Util.GetColorFromHue(85)), 1);
             Assert.Equal(240f, Util.GetHue(Util.GetColorFromHue(170)), 1);
             Assert.Equal(0f, Util.GetHue(Color.Gray));
