@@ -19,7 +19,7 @@ namespace NetworkStateManagement.Particles3D
         /// Indexed directly by trailCount, so valid values are 0 to 3; anything else throws in
         /// InitializeSettings.
         /// </summary>
-        static String[] _tIndex =
+        static String[] _textureNames =
         {
             "trail",
             "singleTrail",
@@ -39,7 +39,7 @@ namespace NetworkStateManagement.Particles3D
 
         protected override void InitializeSettings(Particle3DSample.ParticleSettings particleSettings)
         {
-            particleSettings.TextureName = _tIndex[_trailCount];
+            particleSettings.TextureName = _textureNames[_trailCount];
             // Only the plain trail gets this fixed duration; the others keep the base settings.
             if (_trailCount == 0)
             {
