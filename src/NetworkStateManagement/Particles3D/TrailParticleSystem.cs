@@ -43,7 +43,7 @@ namespace NetworkStateManagement.Particles3D
             // Only the plain trail gets this fixed duration; the others keep the base settings.
             if (_trailCount == 0)
             {
-                particleSettings.Duration = TimeSpan.FromSeconds(.6669999957084656);
+                particleSettings.Duration = TimeSpan.FromSeconds(.667f);
             }
         }
     }
