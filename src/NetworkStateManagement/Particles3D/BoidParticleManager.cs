@@ -82,17 +82,13 @@ namespace NetworkStateManagement.Particles3D
 					_systems[speed][index].Initialize();
 				}
 
-				TrailParticleSystem particle = _systems[speed][index];
+				TrailParticleSystem system = _systems[speed][index];
 
-				Vector3 _pos = position;
-				// The rotation is negated before being passed to the trail system.
-				float _rot = -rotation;
-				Color firstColor = color;
 				Color secondColor = (firstOvertakeTeam < 0 ? global::Influence.Flock.baseColor : _settings.teamColors[firstOvertakeTeam]);
-				float _fpt = firstOvertakePct;
 				Color thirdColor = (secondOvertakeTeam < 0 ? global::Influence.Flock.baseColor : _settings.teamColors[secondOvertakeTeam]);
 
-				added = particle.AddParticle(_pos, _rot, firstColor, secondColor, _fpt, thirdColor, secondOvertakePct);
+				// The rotation is negated before being passed to the trail system.
+				added = system.AddParticle(position, -rotation, color, secondColor, firstOvertakePct, thirdColor, secondOvertakePct);
 
 			} while (!added);
 		}
