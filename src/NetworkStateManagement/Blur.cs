@@ -107,7 +107,7 @@ namespace NetworkStateManagement
             {
                 // Draw the scene into rendertarget2,
                 // using a shader to apply a horizontal gaussian blur filter.
-                SetBlurEffectParameters(1.0f / (float)renderTarget1.Width, 0);
+                SetBlurEffectParameters(1.0f / renderTarget1.Width, 0);
 
                 // The quad is stretched to the target's size, so this pass also halves the
                 // full-size scene. Both half-size targets share dimensions, which is why
@@ -117,7 +117,7 @@ namespace NetworkStateManagement
 
                 // Pass 3: draw from rendertarget 2 back into rendertarget1,
                 // using a shader to apply a vertical gaussian blur filter.
-                SetBlurEffectParameters(0, 1.0f / (float)renderTarget1.Height);
+                SetBlurEffectParameters(0, 1.0f / renderTarget1.Height);
 
                 DrawFullscreenQuad(renderTarget2, renderTarget1,
                                    gaussianBlurEffect, GraphicsDevice);
@@ -132,14 +132,14 @@ namespace NetworkStateManagement
 
                 // The parameters are set again because the effect was last left configured for a
                 // vertical step.
-                SetBlurEffectParameters(1.0f / (float)renderTarget1.Width, 0);
+                SetBlurEffectParameters(1.0f / renderTarget1.Width, 0);
 
                 DrawFullscreenQuad(resolveTarget, renderTarget2,
                                    gaussianBlurEffect, GraphicsDevice);
 
                 // Pass 3: draw from rendertarget 2 back into rendertarget1,
                 // using a shader to apply a vertical gaussian blur filter.
-                SetBlurEffectParameters(0, 1.0f / (float)renderTarget1.Height);
+                SetBlurEffectParameters(0, 1.0f / renderTarget1.Height);
 
                 DrawFullscreenQuad(renderTarget2, renderTarget1,
                                    gaussianBlurEffect, GraphicsDevice);
@@ -155,10 +155,10 @@ namespace NetworkStateManagement
                 // Integer halving of an odd X loses half a texel, so the source shifts right by
                 // one and narrows by one. For example, X=101 and Width=800 give source X=51 and
                 // width 399.
-                int odd = (int)oldVP.X % 2;
+                int odd = oldVP.X % 2;
                 spriteBatch.Draw(renderTarget1,
                     new Rectangle(oldVP.X, oldVP.Y, oldVP.Width, oldVP.Height),
-                    new Rectangle((int)oldVP.X / 2 + odd, (int)oldVP.Y / 2, (int)oldVP.Width / 2 - odd, (int)oldVP.Height / 2),
+                    new Rectangle(oldVP.X / 2 + odd, oldVP.Y / 2, oldVP.Width / 2 - odd, oldVP.Height / 2),
                     Color.White);
 
                 spriteBatch.End();
