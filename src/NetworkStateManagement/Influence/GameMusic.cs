@@ -135,10 +135,10 @@ namespace NetworkStateManagement.Influence
         /// Returns the first zone whose border exceeds the hue; e.g. 30 gives zone 2 and 350 gives
         /// zone 0.
         /// </summary>
-        static int FindHueZone(float p)
+        static int FindHueZone(float hue)
         {
             for (int i = 0; i < hueBorders.Length; i++)
-                if (hueBorders[i] > p)
+                if (hueBorders[i] > hue)
                     return i;
             return 0;
         }
@@ -263,14 +263,14 @@ namespace NetworkStateManagement.Influence
                         // Volume follows the team's current size over its largest size so far; for
                         // example, size 5 against a maximum of 20 plays at a quarter of the
                         // adjusted volume.
-                        SixteenthNotes[i].Volume = (float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]] * FCOptions.MusicVolume / 10f;
+                        SixteenthNotes[i].Volume = (float)size[i] / maxSize[i] * volumeAdjustments[teamTimbres[i]] * FCOptions.MusicVolume / 10f;
                         SixteenthNotes[i].Pan = halfSingers[CurrentStep, i].GetPan();
                         if (!FCOptions.MuteAudio)
                             SixteenthNotes[i].Play();
                         // Notes are recorded even while muted, and without the music volume,
                         // which replay applies, so a muted game still produces a replayable song.
                         lastPlayed[i] = halfSteps[CurrentStep, i];
-                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], true, (float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]], halfSingers[CurrentStep, i].GetGlobalPan()));
+                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], true, (float)size[i] / maxSize[i] * volumeAdjustments[teamTimbres[i]], halfSingers[CurrentStep, i].GetGlobalPan()));
                     }
                 }
                 PlayedHalfStep = true;
@@ -285,9 +285,9 @@ namespace NetworkStateManagement.Influence
                     if (currentSong[CurrentStep, i] >= 0)
                     {
                         if (!FCOptions.MuteAudio)
-                            Notes[teamTimbres[i], currentSong[CurrentStep, i]].Play((float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]] * FCOptions.MusicVolume / 10f, 0f, singers[CurrentStep, i].GetPan());
+                            Notes[teamTimbres[i], currentSong[CurrentStep, i]].Play((float)size[i] / maxSize[i] * volumeAdjustments[teamTimbres[i]] * FCOptions.MusicVolume / 10f, 0f, singers[CurrentStep, i].GetPan());
                         lastPlayed[i] = currentSong[CurrentStep, i];
-                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], false, (float)size[i] / (float)maxSize[i] * volumeAdjustments[teamTimbres[i]], singers[CurrentStep, i].GetGlobalPan()));
+                        songRecord.Add(new NoteRecord(CurrentStep, teamTimbres[i], lastPlayed[i], false, (float)size[i] / maxSize[i] * volumeAdjustments[teamTimbres[i]], singers[CurrentStep, i].GetGlobalPan()));
                     }
                 }
                 // Capture counts are per step, so a burst of captures only spills into half steps
