@@ -288,14 +288,14 @@ namespace NetworkStateManagement
                                     _settings.SetZoomed(team, zoomedIn);
                                 }
                             }
-                        } else if (c == 2) {
+                        } else if (c == (byte)MessageType.PlayerReady) {
                             if (_game.GameOver) if (_results != null) _results.SetReady(data.ReadByte());
-                        } else if (c == 3) { // VANQUISH REQUEST
+                        } else if (c == (byte)PacketType.VANQUISH) { // VANQUISH REQUEST
                             if (AnyoneCanVanquish()) {
                                 _game.Vanquish();
 
                                 AbstractDataBuffer outBuffer = networkSession.GetOutBuffer();
-                                outBuffer.Write((byte)3);
+                                outBuffer.Write((byte)PacketType.VANQUISH);
                                 outBuffer.Write((byte)_game.flock.GetBoidInfo(0).Team);
                                 try { networkSession.SendDataToAll(outBuffer, AbstractNetworkLayer.NetChannelType.ReliableUnordered); } catch (Exception) { }
                             }
@@ -325,16 +325,16 @@ namespace NetworkStateManagement
                             }
 
                             while (!data.AtEndOfStream) _game.SetBoidInfo(data.ReadInt(), Screens.SyncGameDataScreen.ReadBoidInfo(data));
-                        } else if (_game.GameOver && c == 2) {
+                        } else if (_game.GameOver && c == (byte)MessageType.PlayerReady) {
                             while (!data.AtEndOfStream && _results != null) _results.SetReady(data.ReadByte());
-                        } else if (c == 3) { // Vanquish Message
+                        } else if (c == (byte)PacketType.VANQUISH) { // Vanquish Message
                             byte team = data.ReadByte();
                             for (int i = 0, count = _game.flock.GetBoidInfo().Count; i < count; i++) {
                                 BoidInfo b = _game.flock.GetBoidInfo(i);
                                 b.Team = team;
                                 _game.SetBoidInfo(i, b);
                             }
-                        } else if (c == 4) { // Host Canceled
+                        } else if (c == (byte)PacketType.CMD_MOVE_TO_LOBBY) { // Host Canceled
                             GameSpyPeerComponent comp = null;
                             foreach (GameComponent gc in ScreenManager.Game.Components) {
                                 if (gc is GameSpyPeerComponent) comp = gc as GameSpyPeerComponent;
