@@ -47,7 +47,7 @@ namespace NetworkStateManagement
         {
             // Create our menu entries.
             var singlePlayerMenuEntry = new MainMenuEntry("play offline");
-            var lidLanMenuEntry = new MainMenuEntry("play online");
+            var onlineMenuEntry = new MainMenuEntry("play online");
             var allegianceMenuEntry = new MainMenuEntry("allegiance");
             var optionsMenuEntry = new MainMenuEntry("options");
             var songsMenuEntry = new MainMenuEntry("songs");
@@ -58,7 +58,7 @@ namespace NetworkStateManagement
             // Hook up menu event handlers.
             tutorialMenuEntry.Selected += tutorial_Selected;
             singlePlayerMenuEntry.Selected += SinglePlayerSelected;
-            lidLanMenuEntry.Selected += lidLan_Selected;
+            onlineMenuEntry.Selected += online_Selected;
             allegianceMenuEntry.Selected += allegiance_Selected;
             optionsMenuEntry.Selected += options_Selected;
             songsMenuEntry.Selected += songs_Selected;
@@ -67,7 +67,7 @@ namespace NetworkStateManagement
             // Add entries to the menu.
             MenuEntries.Add(tutorialMenuEntry);
             MenuEntries.Add(singlePlayerMenuEntry);
-            MenuEntries.Add(lidLanMenuEntry);
+            MenuEntries.Add(onlineMenuEntry);
             MenuEntries.Add(optionsMenuEntry);
             MenuEntries.Add(songsMenuEntry);
             MenuEntries.Add(exitMenuEntry);
@@ -178,7 +178,7 @@ namespace NetworkStateManagement
         /// <summary>
         /// Event handler for when the play online menu entry is selected.
         /// </summary>
-        void lidLan_Selected(object sender, PlayerIndexEventArgs e)
+        void online_Selected(object sender, PlayerIndexEventArgs e)
         {
             // The lobby is added first, so the connecting and name entry screens added after it
             // sit above it.
