@@ -152,10 +152,10 @@ namespace NetworkStateManagement
                 {
                     flock = screen.GetFlock();
                 }
-                Screens.ScreenSaverScreen screen2 = g as Screens.ScreenSaverScreen;
-                if (screen2 != null)
+                Screens.ScreenSaverScreen screenSaver = g as Screens.ScreenSaverScreen;
+                if (screenSaver != null)
                 {
-                    flock = screen2.GetFlock();
+                    flock = screenSaver.GetFlock();
                 }
 
                 if (flock != null)
