@@ -158,8 +158,8 @@ namespace NetworkStateManagement
                 Color textColor = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
                 // Draw the text.
                 loadAnimationTimer += gameTime.ElapsedGameTime;
-                int seconds = (int)(loadAnimationTimer.TotalSeconds*5) % 10;
-                message += new string('.', seconds);
+                int dotCount = (int)(loadAnimationTimer.TotalSeconds*5) % 10;
+                message += new string('.', dotCount);
                 this.ScreenManager.GraphicsDevice.Clear(this.ScreenManager.BGColor);
                 spriteBatch.Begin();
                 // Draw the grid (and everything else behind that, if somehow present considering the lack of other screens)
