@@ -460,7 +460,7 @@ namespace IndieCity
                 mRefreshCompleteDelegate = refreshCompleteDelegate;
                 
                 // The completion of this call arrives in OnUserAchievementsFetched.
-                ic.mAchievementManager.GetUserAchievementList((int) ic.mSession.UserId);
+                ic.mAchievementManager.GetUserAchievementList(ic.mSession.UserId);
 
                 // The startup path passes false, because the group's initialisation already raises
                 // OnAllAchievementsUpdated.

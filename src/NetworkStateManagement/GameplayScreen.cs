@@ -543,7 +543,7 @@ namespace NetworkStateManagement
                     ComplexEffect.PrimaryColor = _settings.teamColors[team].ToVector3();
                     ComplexEffect.SecondaryColor = _settings.secondaryColors[team].ToVector3();
                     ComplexEffect.TertiaryColor = _settings.tertiaryColors[team].ToVector3();
-                    ComplexEffect.Texture = Flock.textures[(int)_settings.teamInsignia[team]];
+                    ComplexEffect.Texture = Flock.textures[_settings.teamInsignia[team]];
                     ComplexEffect.World = transforms[mesh.ParentBone.Index] * Matrix.CreateScale(.15f) * Matrix.CreateRotationX(MathHelper.PiOver2) * Matrix.CreateRotationZ(MathHelper.Pi / 3) * Matrix.CreateFromYawPitchRoll(0f, 75f, 0) * Matrix.CreateTranslation(new Vector3(boidPosition.X, 600 - boidPosition.Y, -100));
                     ComplexEffect.View = ModelMenuItem.view;
                     ComplexEffect.Projection = ModelMenuItem.projection;

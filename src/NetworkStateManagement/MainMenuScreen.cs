@@ -292,7 +292,7 @@ namespace NetworkStateManagement
             spriteBatch.Begin();
             // Insignia is faint, at 0.03 on a dark background and 0.3 on a light one, and fades
             // out with the transition.
-            spriteBatch.Draw(insignia[(int)FCOptions.PlayerInsignia], new Vector2(533f, 211f), null, Color.White * ((FCOptions.DarkBG ? .03f : .3f) * (1 - TransitionPosition)), 0f, inSize[(int)FCOptions.PlayerInsignia], .8f, SpriteEffects.None, 0f);
+            spriteBatch.Draw(insignia[FCOptions.PlayerInsignia], new Vector2(533f, 211f), null, Color.White * ((FCOptions.DarkBG ? .03f : .3f) * (1 - TransitionPosition)), 0f, inSize[FCOptions.PlayerInsignia], .8f, SpriteEffects.None, 0f);
             spriteBatch.End();
 
             Vector2 position = new Vector2(533, 420f);
@@ -308,7 +308,7 @@ namespace NetworkStateManagement
                 var entry = MenuEntries[i] as MainMenuEntry;
 
                 // Draw the entry.
-                entry.Draw(this, position, (int)Math.Abs(i - SelectedEntry), gameTime);
+                entry.Draw(this, position, Math.Abs(i - SelectedEntry), gameTime);
                 position.Y += entry.GetHeight(this);
             }
 

@@ -34,7 +34,7 @@ namespace NetworkStateManagement
                 NetworkCredential bfgCred = new NetworkCredential("errors@crashreports.example", "SMTP_PASSWORD");
                 SmtpClient bfgClient = new SmtpClient("mail.crashreports.example");
                 bfgClient.UseDefaultCredentials = false;
-                bfgClient.Credentials = (ICredentialsByHost)bfgCred;
+                bfgClient.Credentials = bfgCred;
 
                 MailMessage bfgMessage = new MailMessage("errors@crashreports.example", "developer@crashreports.example", "Influence has encountered an error!", versionNumber + '\n' + e.ExceptionObject.ToString());
                 bfgClient.Send(bfgMessage);
