@@ -49,9 +49,9 @@ namespace NetworkStateManagement.Lidgren
         {
             return XnaSerialization.ReadVector4(Buffer);
         }
-        internal override void Write(float deltaInSec)
+        internal override void Write(float f)
         {
-            Buffer.Write(deltaInSec);
+            Buffer.Write(f);
         }
         internal override float ReadSingle()
         {
