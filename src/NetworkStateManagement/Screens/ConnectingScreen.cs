@@ -26,7 +26,7 @@ namespace NetworkStateManagement.Screens
                 // The screen closes when there is no network layer or when the Lidgren client's
                 // server connection reports Connected. A layer that is not a LidgrenClientANL is
                 // cast to null and makes this line throw.
-                if ((anl == null) || (((LidgrenClientANL)(anl as LidgrenClientANL)).Client.ServerConnection != null && ((LidgrenClientANL)(anl as LidgrenClientANL)).Client.ServerConnection.Status == NetConnectionStatus.Connected))
+                if ((anl == null) || ((anl as LidgrenClientANL).Client.ServerConnection != null && (anl as LidgrenClientANL).Client.ServerConnection.Status == NetConnectionStatus.Connected))
                 {
                     //use connection
                     ExitScreen();
