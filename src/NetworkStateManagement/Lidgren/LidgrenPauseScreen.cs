@@ -170,7 +170,7 @@ namespace NetworkStateManagement.Lidgren
             float menuBuffer = MenuEntries.Count == 2 ? 50 : 33;
             for (int i = 0; i < MenuEntries.Count; i++)
             {
-                (MenuEntries[i] as MainMenuEntry).Draw(this, menuOrigin + new Vector2(0, menuBuffer * i), (int)Math.Abs(i - SelectedEntry), gameTime);
+                (MenuEntries[i] as MainMenuEntry).Draw(this, menuOrigin + new Vector2(0, menuBuffer * i), Math.Abs(i - SelectedEntry), gameTime);
             }
             ScreenManager.SpriteBatch.End();
         }
