@@ -51,10 +51,10 @@ namespace NetworkStateManagement.GSNet
             }
             catch (Exception e)
             {
-                EgoCount = -1; ;
+                EgoCount = -1;
                 TeamPlay = false;
                 Respawn = false;
-                AILevel = -1; ;
+                AILevel = -1;
                 NeutralCount = -1;
             }
         }
