@@ -13,7 +13,7 @@ namespace NetworkStateManagement.GSNet
         {
             get { return Peer.SBServerGetStringValueA(server, "hostname", ""); }
         }
-        public uint Ping
+        public uint UpdateTime
         {
             get { return server.updatetime; }
         }
