@@ -148,7 +148,7 @@ namespace NetworkStateManagement.GSNet
                 bool found = false;
                 foreach (IPEndPoint ip in IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners())
                 {
-                    if (ip.Port == 22846) found = true;
+                    if (ip.Port == GameSpyPeerComponent.GamePort) found = true;
                 }
                 if (!found)
                 {

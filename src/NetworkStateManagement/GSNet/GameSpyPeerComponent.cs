@@ -16,7 +16,7 @@ namespace NetworkStateManagement.GSNet
     class GameSpyPeerComponent : GameComponent
     {
         const int HOSTNAME_KEY = 1, GAMETYPE_KEY = 6, NUMPLAYERS_KEY = 8, MAXPLAYERS_KEY = 10;
-        const int GamePort = 22846;
+        internal const int GamePort = 22846;
 
         SWIGTYPE_p_void peer;
         string nick;
