@@ -253,7 +253,6 @@ namespace NetworkStateManagement.GSNet
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             float x = (float)Math.Pow(TransitionPosition, 2);
             Vector2 position = new Vector2(533, 32 + 62);
-            Color tint = Color.White * (TransitionAlpha / 255f);
             Color textColor = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
             position.Y -= x * 512;
             SpriteFont font = ScreenManager.TitleFont;

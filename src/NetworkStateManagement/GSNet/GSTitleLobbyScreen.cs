@@ -291,7 +291,6 @@ namespace NetworkStateManagement.GSNet
             // One wheel notch is 120 units, so only the sign of this value is used to step one
             // line.
             float deltaY = (float)(input.CurrentMouseState.ScrollWheelValue - input.LastMouseState.ScrollWheelValue) / 100;
-            float deltaX = (float)(input.CurrentMouseState.Y - input.LastMouseState.Y) / 100;
 
             Point mLoc = new Point(input.CurrentMouseState.X, input.CurrentMouseState.Y);
             if (PlayerListRectangle.Contains(mLoc))
