@@ -502,9 +502,9 @@ namespace NetworkStateManagement.GSNet
             }
 
             //Title (for server list) and other column names
-            float headerLocationX = 270 - gSize.Y;
+            float headerLocationY = 270 - gSize.Y;
             spriteBatch.DrawString(ScreenManager.Font, "host",
-                new Vector2(94, headerLocationX - ScreenManager.Font.MeasureString("host").Y - 4), textCol);
+                new Vector2(94, headerLocationY - ScreenManager.Font.MeasureString("host").Y - 4), textCol);
 
             spriteBatch.DrawString(ScreenManager.Font, "chat",
                 new Vector2(ChatRectangle.X + 28, ChatRectangle.Y - ScreenManager.Font.MeasureString("chat").Y + 1), textCol);
@@ -513,19 +513,19 @@ namespace NetworkStateManagement.GSNet
                 new Vector2(PlayerListRectangle.X + (PlayerListRectangle.Width/2) - (int)(ScreenManager.Font.MeasureString("player list").X / 2),
                     PlayerListRectangle.Y - ScreenManager.Font.MeasureString("player list").Y + 1), textCol);
 
-            headerLocationX -= 5;
+            headerLocationY -= 5;
 
-            DrawCenteredText(spriteBatch, smallFont, "players / total", new Vector2(340, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "ego", new Vector2(530, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "team play", new Vector2(630, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "respawn", new Vector2(750, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "ai level", new Vector2(855, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "neutrals", new Vector2(955, headerLocationX), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "players / total", new Vector2(340, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "ego", new Vector2(530, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "team play", new Vector2(630, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "respawn", new Vector2(750, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "ai level", new Vector2(855, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "neutrals", new Vector2(955, headerLocationY), textCol);
 
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(567, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(693, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(805, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(905, headerLocationX), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(567, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(693, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(805, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(905, headerLocationY), textCol);
             
 
             // When a fixed button or nothing is selected, every server row uses the same distance
