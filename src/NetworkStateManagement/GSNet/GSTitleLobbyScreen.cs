@@ -463,10 +463,10 @@ namespace NetworkStateManagement.GSNet
             Color textCol = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
             origin.Y -= transOffset * 512;
 
-            SpriteFont hack = ScreenManager.TitleFont;
+            SpriteFont titleFont = ScreenManager.TitleFont;
             // Narrows the shared title font's spacing for this title; set back once it is drawn.
-            hack.Spacing -= 30;
-            Vector2 titleOrigin = hack.MeasureString(MenuTitle) / 2;
+            titleFont.Spacing -= 30;
+            Vector2 titleOrigin = titleFont.MeasureString(MenuTitle) / 2;
 
             // Draw the entries in the center of the screen.
             spriteBatch.Begin();
@@ -482,8 +482,8 @@ namespace NetworkStateManagement.GSNet
 
             changeName.Draw(this, new Vector2(900, (ScreenManager.Font.LineSpacing / 2) + 532), SelectedEntry == MenuEntries.IndexOf(changeName) ? 0 : 2, gameTime);
 
-            spriteBatch.DrawString(hack, MenuTitle, origin, textCol, 0, titleOrigin, 1f, 0, 0);
-            hack.Spacing += 30;
+            spriteBatch.DrawString(titleFont, MenuTitle, origin, textCol, 0, titleOrigin, 1f, 0, 0);
+            titleFont.Spacing += 30;
 
             //Grids
             spriteBatch.Draw(FCOptions.DarkBG ? gridB : grid, new Vector2(533, 262) - gSize, color);
