@@ -623,7 +623,7 @@ namespace NetworkStateManagement.GSNet
         {
             // Scroll position as a fraction of the scrollable server range; it is only called when
             // there are more servers than fit, so the divisor is positive.
-            float percentage = ((float)serverScrollPosition) / ((float)MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
+            float percentage = serverScrollPosition / ((float)MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
             return new Vector2(533 + gSize.X - slider.Width, 262 - gSize.Y + (gSize.Y * 2 - slider.Height) * percentage);
         }
 
@@ -631,7 +631,7 @@ namespace NetworkStateManagement.GSNet
         {
             // Same as the server slider but for the player list; callers check there are more than
             // NAME_DISPLAY_COUNT players first.
-            float percentage = ((float)nameListScrollPosition) / ((float)component.PlayersInRoom.Length - NAME_DISPLAY_COUNT);
+            float percentage = nameListScrollPosition / ((float)component.PlayersInRoom.Length - NAME_DISPLAY_COUNT);
             return new Vector2(900+pSize.X-slider.Width, 457-pSize.Y+(pSize.Y*2-slider.Height)*percentage);
         }
 
