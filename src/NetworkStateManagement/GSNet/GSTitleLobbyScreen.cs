@@ -291,7 +291,6 @@ namespace NetworkStateManagement.GSNet
             // One wheel notch is 120 units, so only the sign of this value is used to step one
             // line.
             float deltaY = (float)(input.CurrentMouseState.ScrollWheelValue - input.LastMouseState.ScrollWheelValue) / 100;
-            float deltaX = (float)(input.CurrentMouseState.Y - input.LastMouseState.Y) / 100;
 
             Point mLoc = new Point(input.CurrentMouseState.X, input.CurrentMouseState.Y);
             if (PlayerListRectangle.Contains(mLoc))
@@ -464,10 +463,10 @@ namespace NetworkStateManagement.GSNet
             Color textCol = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
             origin.Y -= transOffset * 512;
 
-            SpriteFont hack = ScreenManager.TitleFont;
+            SpriteFont titleFont = ScreenManager.TitleFont;
             // Narrows the shared title font's spacing for this title; set back once it is drawn.
-            hack.Spacing -= 30;
-            Vector2 titleOrigin = hack.MeasureString(MenuTitle) / 2;
+            titleFont.Spacing -= 30;
+            Vector2 titleOrigin = titleFont.MeasureString(MenuTitle) / 2;
 
             // Draw the entries in the center of the screen.
             spriteBatch.Begin();
@@ -483,8 +482,8 @@ namespace NetworkStateManagement.GSNet
 
             changeName.Draw(this, new Vector2(900, (ScreenManager.Font.LineSpacing / 2) + 532), SelectedEntry == MenuEntries.IndexOf(changeName) ? 0 : 2, gameTime);
 
-            spriteBatch.DrawString(hack, MenuTitle, origin, textCol, 0, titleOrigin, 1f, 0, 0);
-            hack.Spacing += 30;
+            spriteBatch.DrawString(titleFont, MenuTitle, origin, textCol, 0, titleOrigin, 1f, 0, 0);
+            titleFont.Spacing += 30;
 
             //Grids
             spriteBatch.Draw(FCOptions.DarkBG ? gridB : grid, new Vector2(533, 262) - gSize, color);
@@ -503,9 +502,9 @@ namespace NetworkStateManagement.GSNet
             }
 
             //Title (for server list) and other column names
-            float headerLocationX = 270 - gSize.Y;
+            float headerLocationY = 270 - gSize.Y;
             spriteBatch.DrawString(ScreenManager.Font, "host",
-                new Vector2(94, headerLocationX - ScreenManager.Font.MeasureString("host").Y - 4), textCol);
+                new Vector2(94, headerLocationY - ScreenManager.Font.MeasureString("host").Y - 4), textCol);
 
             spriteBatch.DrawString(ScreenManager.Font, "chat",
                 new Vector2(ChatRectangle.X + 28, ChatRectangle.Y - ScreenManager.Font.MeasureString("chat").Y + 1), textCol);
@@ -514,19 +513,19 @@ namespace NetworkStateManagement.GSNet
                 new Vector2(PlayerListRectangle.X + (PlayerListRectangle.Width/2) - (int)(ScreenManager.Font.MeasureString("player list").X / 2),
                     PlayerListRectangle.Y - ScreenManager.Font.MeasureString("player list").Y + 1), textCol);
 
-            headerLocationX -= 5;
+            headerLocationY -= 5;
 
-            DrawCenteredText(spriteBatch, smallFont, "players / total", new Vector2(340, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "ego", new Vector2(530, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "team play", new Vector2(630, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "respawn", new Vector2(750, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "ai level", new Vector2(855, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "neutrals", new Vector2(955, headerLocationX), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "players / total", new Vector2(340, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "ego", new Vector2(530, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "team play", new Vector2(630, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "respawn", new Vector2(750, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "ai level", new Vector2(855, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "neutrals", new Vector2(955, headerLocationY), textCol);
 
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(567, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(693, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(805, headerLocationX), textCol);
-            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(905, headerLocationX), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(567, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(693, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(805, headerLocationY), textCol);
+            DrawCenteredText(spriteBatch, smallFont, "|", new Vector2(905, headerLocationY), textCol);
             
 
             // When a fixed button or nothing is selected, every server row uses the same distance
@@ -624,7 +623,7 @@ namespace NetworkStateManagement.GSNet
         {
             // Scroll position as a fraction of the scrollable server range; it is only called when
             // there are more servers than fit, so the divisor is positive.
-            float percentage = ((float)serverScrollPosition) / ((float)MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
+            float percentage = serverScrollPosition / ((float)MenuEntries.Count - 3 - SERVER_DISPLAY_COUNT);
             return new Vector2(533 + gSize.X - slider.Width, 262 - gSize.Y + (gSize.Y * 2 - slider.Height) * percentage);
         }
 
@@ -632,7 +631,7 @@ namespace NetworkStateManagement.GSNet
         {
             // Same as the server slider but for the player list; callers check there are more than
             // NAME_DISPLAY_COUNT players first.
-            float percentage = ((float)nameListScrollPosition) / ((float)component.PlayersInRoom.Length - NAME_DISPLAY_COUNT);
+            float percentage = nameListScrollPosition / ((float)component.PlayersInRoom.Length - NAME_DISPLAY_COUNT);
             return new Vector2(900+pSize.X-slider.Width, 457-pSize.Y+(pSize.Y*2-slider.Height)*percentage);
         }
 
