@@ -36,7 +36,7 @@ namespace NetworkStateManagement.Lidgren
             // NumAllClients.
             config.MaxConnections = 7; // 7 players max (excluding server)
             config.AnswerDiscoveryRequests = false;
-            config.Port = 22846;
+            config.Port = GSNet.GameSpyPeerComponent.GamePort;
 
             server = new NetServer(config);
             // Out-of-band data has to be enabled explicitly or the server drops unconnected
