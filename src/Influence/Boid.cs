@@ -206,7 +206,7 @@ namespace Influence
         /// every flock member with zero meaning itself. bfrfot is indexed by team and may hold
         /// nulls.
         /// </summary>
-        internal void OldUpdate(float deltaInSec, List<Boid> flock, int me, float[,] distSquareds, ParticleManager pm, int[] teamCounts, Boid[] bfot, Boid[] bfrfot, int[] insigniaCounts)
+        internal void Update(float deltaInSec, List<Boid> flock, int me, float[,] distSquareds, ParticleManager pm, int[] teamCounts, Boid[] bfot, Boid[] bfrfot, int[] insigniaCounts)
         {
             Vector2 separation = Vector2.Zero;
             Vector2 alignment = Vector2.Zero;

@@ -166,7 +166,7 @@ namespace Influence
                     int oldTeam = _boids[i].Team;
                     // A boid may change team inside its update; comparing the team before and
                     // after is how losing a ship or taking a grey one is detected.
-                    _boids[i].OldUpdate(deltaInSec, _boids, i, distSquareds, pm, teamCounts, bfot, bfrfot,insigniaCounts);
+                    _boids[i].Update(deltaInSec, _boids, i, distSquareds, pm, teamCounts, bfot, bfrfot,insigniaCounts);
                     int newTeam = _boids[i].Team;
                     if (oldTeam != newTeam)
                     {
