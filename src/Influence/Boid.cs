@@ -203,10 +203,10 @@ namespace Influence
 
         /// <summary>
         /// One simulation step for this ship. distSquareds[me, i] must hold squared distances to
-        /// every flock member with zero meaning itself. bfrfot is indexed by team and may hold
+        /// every flock member with zero meaning itself. biggestFriendlyFlockByTeam is indexed by team and may hold
         /// nulls.
         /// </summary>
-        internal void Update(float deltaInSec, List<Boid> flock, int me, float[,] distSquareds, ParticleManager pm, int[] teamCounts, Boid[] bfot, Boid[] bfrfot, int[] insigniaCounts)
+        internal void Update(float deltaInSec, List<Boid> flock, int me, float[,] distSquareds, ParticleManager pm, int[] teamCounts, Boid[] biggestFlockByTeam, Boid[] biggestFriendlyFlockByTeam, int[] insigniaCounts)
         {
             Vector2 separation = Vector2.Zero;
             Vector2 alignment = Vector2.Zero;
@@ -469,14 +469,14 @@ namespace Influence
 
                             // Above level 5, if another team's leading group has more friendly
                             // neighbours than this ship's, the ship rallies to its own team's
-                            // entry in bfrfot.
+                            // entry in biggestFriendlyFlockByTeam.
                             if (Settings.AILevel > 5 && teamCounts[Team] < flock.Count)
                             {
                                 for (int jk = 0; jk < Settings.PlayerCount; jk++)
                                 {
                                     if (jk != Team)
                                     {
-                                        var b = bfrfot[jk];
+                                        var b = biggestFriendlyFlockByTeam[jk];
 
                                         if (b != null)
                                         {
@@ -484,7 +484,7 @@ namespace Influence
 
                                             if (ffs > FriendlyFlockSize && ffs < teamCounts[Team])
                                             {
-                                                _target = bfrfot[Team];
+                                                _target = biggestFriendlyFlockByTeam[Team];
                                                 break;
                                             }
                                         }

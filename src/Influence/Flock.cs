@@ -126,7 +126,7 @@ namespace Influence
 
         int[] teamCounts,insigniaCounts;
 
-        Boid[] bfot,bfrfot;
+        Boid[] biggestFlockByTeam,biggestFriendlyFlockByTeam;
 
         float[,] distSquareds;
 
@@ -134,8 +134,8 @@ namespace Influence
         {
             // The biggest-flock tables are filled before any boid moves, so every boid this frame
             // reads the same snapshot rather than one its neighbours just changed.
-            SetBiggestFlockOfTeam(ref bfot);
-            SetBiggestFriendlyFlockOfTeam(ref bfrfot);
+            SetBiggestFlockOfTeam(ref biggestFlockByTeam);
+            SetBiggestFriendlyFlockOfTeam(ref biggestFriendlyFlockByTeam);
 
             //find each boids team size ahead of time.
 
@@ -166,7 +166,7 @@ namespace Influence
                     int oldTeam = _boids[i].Team;
                     // A boid may change team inside its update; comparing the team before and
                     // after is how losing a ship or taking a grey one is detected.
-                    _boids[i].Update(deltaInSec, _boids, i, distSquareds, pm, teamCounts, bfot, bfrfot,insigniaCounts);
+                    _boids[i].Update(deltaInSec, _boids, i, distSquareds, pm, teamCounts, biggestFlockByTeam, biggestFriendlyFlockByTeam,insigniaCounts);
                     int newTeam = _boids[i].Team;
                     if (oldTeam != newTeam)
                     {
@@ -412,11 +412,11 @@ namespace Influence
         }
         internal Boid GetBiggestFlockOfTeam(int team)
         {
-            return bfot[team];
+            return biggestFlockByTeam[team];
         }
         internal Boid GetBiggestFriendlyFlockOfTeam(int team)
         {
-            return bfrfot[team];
+            return biggestFriendlyFlockByTeam[team];
         }
         internal int GetWinner()
         {
