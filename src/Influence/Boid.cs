@@ -65,17 +65,7 @@ namespace Influence
         private float _spAdj;
         private float _rsAdj;
 
-        private int _st;
-
-        private int _shipType
-        {
-            get {
-                return _st;
-            }
-            set {
-                _st = value;
-            }
-        }
+        private int _shipType;
 
         public int FlockSize
         {
@@ -117,7 +107,7 @@ namespace Influence
 
         public int ShipType
         {
-            get { return _st; }
+            get { return _shipType; }
         }
 
         /// <summary>
@@ -777,7 +767,7 @@ namespace Influence
         {
             get
             {
-                return _st & 3;
+                return _shipType & 3;
             }
         }
 
@@ -785,7 +775,7 @@ namespace Influence
         {
             get
             {
-                return (_st & 12) >> 2;
+                return (_shipType & 12) >> 2;
             }
         }
 
@@ -793,7 +783,7 @@ namespace Influence
         {
             get
             {
-                return (_st & 48) >> 4;
+                return (_shipType & 48) >> 4;
             }
         }
 
