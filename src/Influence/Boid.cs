@@ -289,19 +289,19 @@ namespace Influence
                 // causes a capture.
                 if (_influences[i] > RESISTANCE[Resistance] + _rsAdj)
                 {
-                    bool cntu = false;
+                    bool capture = false;
                     if (Settings.TeamPlay)
                     {
                         if (_team < 0 || i != Settings.teamInsignia[_team])
-                            cntu = true;
+                            capture = true;
                     }
                     else
                     {
                         if (i != Team)
-                            cntu = true;
+                            capture = true;
                     }
 
-                    if (cntu)
+                    if (capture)
                     {
                         bool wasNoTeam = _team == -1;
 
@@ -628,7 +628,7 @@ namespace Influence
         {
             float dist = -1;
 
-            Boid b2 = null;
+            Boid nearest = null;
             for (int j = 0; j < flock.Count; j++)
             {
                 var b = flock[j];
@@ -638,12 +638,12 @@ namespace Influence
                     if (dist < 0 || dist > thisDist)
                     {
                         dist = thisDist;
-                        b2 = b;
+                        nearest = b;
                     }
                 }
             }
 
-            return b2;
+            return nearest;
         }
 
         private Vector2 SteerTo(Vector2 target)
@@ -844,7 +844,7 @@ namespace Influence
         internal void DrawTrail(BoidParticleManager ps)
         {
             float infl = 0, inflScnd = 0;
-            int teamHighestInfl = -1, insgHiInfl = -1;
+            int teamHighestInfl = -1, teamSecondInfl = -1;
 
             for (int i = 0; i < _influences.Length; i++)
             {
@@ -862,7 +862,7 @@ namespace Influence
                     if (_influences[i] > infl)
                     {
                         inflScnd = infl;
-                        insgHiInfl = teamHighestInfl;
+                        teamSecondInfl = teamHighestInfl;
                         teamHighestInfl = i;
                         infl = _influences[i];
                     }
@@ -876,14 +876,14 @@ namespace Influence
                 if (teamHighestInfl >= 0)
                     teamHighestInfl = _nearestTeamByInsignia[teamHighestInfl];
 
-                if (insgHiInfl >= 0)
-                    insgHiInfl = _nearestTeamByInsignia[insgHiInfl];
+                if (teamSecondInfl >= 0)
+                    teamSecondInfl = _nearestTeamByInsignia[teamSecondInfl];
             }
 
-            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
-            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
-            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
-            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
         }
 
         internal BoidInfo GetBoidInfo()
