@@ -128,9 +128,7 @@ namespace Influence
             _shipType = -1;
 
             // Unowned ships (team -1) get type 0, so every stat indexes the first table entry.
-            var t = team >= 0 ? Settings.teamShips[team] : 0;
-
-            _shipType = t;
+            _shipType = team >= 0 ? Settings.teamShips[team] : 0;
 
             _position = position;
             _velocity = velocity;
@@ -148,7 +146,7 @@ namespace Influence
             _syncTime = 0f;
             
             _displayPosition = position;
-            _rotation = (float)Math.Atan2((double)_velocity.Y, (double)_velocity.X);
+            _rotation = (float)Math.Atan2(_velocity.Y, _velocity.X);
 
             _aiOffset = 0;
             _offsetFlockSize = -1;
@@ -162,7 +160,7 @@ namespace Influence
         {
             // Maps world X to a pan of -1 at the left edge through 0 at the centre to 1 at the
             // right edge, clamped.
-            return (float)Math.Min(1, Math.Max((_position.X - Settings.WorldSize.X / 2f) / (Settings.WorldSize.X / 2f), -1));
+            return Math.Min(1, Math.Max((_position.X - Settings.WorldSize.X / 2f) / (Settings.WorldSize.X / 2f), -1));
         }
 
         public float GetPan()
@@ -174,7 +172,7 @@ namespace Influence
             if (_position.X < Settings.CameraPosition.X)
                 pan = (_position.X + Settings.WorldSize.X - Settings.CameraPosition.X - Settings.ScreenSize.X / 2f) / (Settings.ScreenSize.X / 2f);
 
-            return (float)Math.Min(1, Math.Max(pan, -1));
+            return Math.Min(1, Math.Max(pan, -1));
         }
 
         public Matrix GetWorld(Vector2 camBounds)
@@ -504,7 +502,7 @@ namespace Influence
                 _velocity *= SPEED[Speed] + _spAdj;
             }
 
-            float ta = (float)Math.Atan2((double)_velocity.Y, (double)_velocity.X);
+            float ta = (float)Math.Atan2(_velocity.Y, _velocity.X);
 
             // If the heading jumps past ±π, the angle is snapped so the smoothing doesn't swing
             // the ship the long way round.
@@ -520,7 +518,7 @@ namespace Influence
 
                 float absRoll = Math.Abs(_roll * 4);
                 if (absRoll > MathHelper.PiOver2)
-                    _roll = (float)Math.Sign(_roll) * MathHelper.PiOver4 / 2f;
+                    _roll = Math.Sign(_roll) * MathHelper.PiOver4 / 2f;
 
                 _rotation = .7f * _rotation + .3f * ta;
             }
@@ -789,8 +787,6 @@ namespace Influence
 
         internal void Draw(SpriteBatch spriteBatch)
         {
-            int h = spriteBatch.GraphicsDevice.Viewport.Height;
-
             DrawModel(Flock.core);
             if (Agility > 0)
                 DrawModel(Flock.agility[Agility - 1]);
