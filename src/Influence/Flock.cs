@@ -66,7 +66,7 @@ namespace Influence
                 {
                     meshPart.Effect = e.Clone();
                     NetworkStateManagement.ComplexEffect.SetEffect(meshPart.Effect);
-                    NetworkStateManagement.ComplexEffect.Texture = textures[(int)NetworkStateManagement.Screens.FCOptions.PlayerInsignia];
+                    NetworkStateManagement.ComplexEffect.Texture = textures[NetworkStateManagement.Screens.FCOptions.PlayerInsignia];
                 }
             }
             return rVal;
@@ -208,7 +208,7 @@ namespace Influence
         {
             rVal = new int[17];
             for (int i = 0; i < settings.PlayerCount; i++)
-                rVal[(int)settings.teamInsignia[i]] += teamCounts[i];
+                rVal[settings.teamInsignia[i]] += teamCounts[i];
         }
 
         private void SetTeamCounts(out int[] rVal)
@@ -292,7 +292,7 @@ namespace Influence
                     primaryColor[j] = resistance[i][j].PrimaryColor;
                     secondaryColor[j] = resistance[i][j].SecondaryColor;
                     tertiaryColor[j] = resistance[i][j].TertiaryColor;
-                    otherData[j] = new Vector4((float)resistance[i][j].Insignia, resistance[i][j].Alpha, 0.5f, 0.5f);
+                    otherData[j] = new Vector4(resistance[i][j].Insignia, resistance[i][j].Alpha, 0.5f, 0.5f);
                 }
                 modelManager.DrawInstances(ModelManager.resistance[i], instanceTransforms,
                     primaryColor, secondaryColor, tertiaryColor, otherData,
@@ -312,7 +312,7 @@ namespace Influence
                     primaryColor[j] = agility[i][j].PrimaryColor;
                     secondaryColor[j] = agility[i][j].SecondaryColor;
                     tertiaryColor[j] = agility[i][j].TertiaryColor;
-                    otherData[j] = new Vector4((float)agility[i][j].Insignia, agility[i][j].Alpha, 0.5f, 0.5f);
+                    otherData[j] = new Vector4(agility[i][j].Insignia, agility[i][j].Alpha, 0.5f, 0.5f);
                 }
                 modelManager.DrawInstances(ModelManager.agility[i], instanceTransforms,
                     primaryColor, secondaryColor, tertiaryColor, otherData,
@@ -332,7 +332,7 @@ namespace Influence
                     primaryColor[j] = speed[i][j].PrimaryColor;
                     secondaryColor[j] = speed[i][j].SecondaryColor;
                     tertiaryColor[j] = speed[i][j].TertiaryColor;
-                    otherData[j] = new Vector4((float)speed[i][j].Insignia, speed[i][j].Alpha, 0.5f, 0.5f);
+                    otherData[j] = new Vector4(speed[i][j].Insignia, speed[i][j].Alpha, 0.5f, 0.5f);
                 }
                 modelManager.DrawInstances(ModelManager.speed[i], instanceTransforms,
                     primaryColor, secondaryColor, tertiaryColor, otherData,
@@ -351,7 +351,7 @@ namespace Influence
                 primaryColor[j] = _boids[j].PrimaryColor;
                 secondaryColor[j] = _boids[j].SecondaryColor;
                 tertiaryColor[j] = _boids[j].TertiaryColor;
-                otherData[j] = new Vector4((float)_boids[j].Insignia, _boids[j].Alpha, 0.5f, 0.5f);
+                otherData[j] = new Vector4(_boids[j].Insignia, _boids[j].Alpha, 0.5f, 0.5f);
             }
             modelManager.DrawInstances(ModelManager.core, instanceTransforms,
                 primaryColor, secondaryColor, tertiaryColor, otherData,
