@@ -211,11 +211,10 @@ namespace Influence
             newTrails.Update(gameTime);
             background.Update(dt, settings, flock);
             RelativeMouseState mouseState = new RelativeMouseState(Mouse.GetState(), view);
-            Vector2 cursor = new Vector2(mouseState.X, mouseState.Y);
             if (!gameOver)
                 levelTime += dt;
             int scrollW = mouseState.ScrollWheelValue;
-            float oldMinZoom = settings.Zoom;
+            float oldZoom = settings.Zoom;
             if (scrollW > lastScroll && targetZoom == 1f && !gameOver)
                 //ZOOM
                 targetZoom *= 1.5f;
@@ -249,9 +248,9 @@ namespace Influence
                 settings.Zoom = targetZoom;
             // When the zoom crosses MinZoom upward, the projection switches to the full display
             // size. Crossing downward restores the windowed projection below.
-            if (oldMinZoom < MinZoom && settings.Zoom >= MinZoom)
+            if (oldZoom < MinZoom && settings.Zoom >= MinZoom)
                 SwitchToFullscreen();
-            if (oldMinZoom >= MinZoom && settings.Zoom < MinZoom)
+            if (oldZoom >= MinZoom && settings.Zoom < MinZoom)
             {
                 float newZoom = 15f;
                 settings.projection = Matrix.CreatePerspective(view.Width / newZoom, view.Height / newZoom, 1000f / newZoom, 10000f);
