@@ -606,20 +606,20 @@ namespace Influence
             // Every boid is given the team of the first non-neutral boid found. When that boid is
             // found, the loop restarts at 0 so earlier boids are also converted. Index 0 is
             // handled in the same pass that resets the loop, and the loop then continues from 1.
-            int ttt = flock.GetBoidInfo().Count;
-            int rand = -1;
-            for (int i = 0; i < ttt; i++)
+            int count = flock.GetBoidInfo().Count;
+            int firstTeam = -1;
+            for (int i = 0; i < count; i++)
             {
                 BoidInfo bi = flock.GetBoidInfo(i);
-                if (rand == -1 && bi.Team != -1)
+                if (firstTeam == -1 && bi.Team != -1)
                 {
-                    rand = bi.Team;
+                    firstTeam = bi.Team;
                     i = 0;
                     bi = flock.GetBoidInfo(i);
                 }
-                if (rand >= 0)
+                if (firstTeam >= 0)
                 {
-                    bi.Team = rand;
+                    bi.Team = firstTeam;
                     flock.SetBoidInfo(i, bi, this.Rings);
                 }
             }
