@@ -114,18 +114,18 @@ namespace Influence
             hueP -= x;
 
             m = value * (1 - saturation);
-            float mid = value * (1 - saturation * (hueP));
-            float otra = value * (1 - saturation * (1 - hueP));
+            float falling = value * (1 - saturation * (hueP));
+            float rising = value * (1 - saturation * (1 - hueP));
 
             // Hue 255 lands on sector 6 with fraction 0, which is sector 0: red again.
             switch (x % 6)
             {
-                case 0: r = value; g = otra; b = m; break;
-                case 1: r = mid; g = value; b = m; break;
-                case 2: r = m; g = value; b = otra; break;
-                case 3: r = m; g = mid; b = value; break;
-                case 4: r = otra; g = m; b = value; break;
-                default: r = value; g = m; b = mid; break;
+                case 0: r = value; g = rising; b = m; break;
+                case 1: r = falling; g = value; b = m; break;
+                case 2: r = m; g = value; b = rising; break;
+                case 3: r = m; g = falling; b = value; break;
+                case 4: r = rising; g = m; b = value; break;
+                default: r = value; g = m; b = falling; break;
             }
 
             return new Color(new Vector3(r, g, b));
