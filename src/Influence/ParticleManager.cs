@@ -211,11 +211,11 @@ namespace Influence
             }
         }
 
-        internal void Shift(Vector2 vector2)
+        internal void Shift(Vector2 offset)
         {
             foreach (BackgroundParticle p in _particles)
             {
-                p.Shift(vector2);
+                p.Shift(offset);
             }
         }
     }
