@@ -65,17 +65,7 @@ namespace Influence
         private float _spAdj;
         private float _rsAdj;
 
-        private int _st;
-
-        private int _shipType
-        {
-            get {
-                return _st;
-            }
-            set {
-                _st = value;
-            }
-        }
+        private int _shipType;
 
         public int FlockSize
         {
@@ -117,7 +107,7 @@ namespace Influence
 
         public int ShipType
         {
-            get { return _st; }
+            get { return _shipType; }
         }
 
         /// <summary>
@@ -138,9 +128,7 @@ namespace Influence
             _shipType = -1;
 
             // Unowned ships (team -1) get type 0, so every stat indexes the first table entry.
-            var t = team >= 0 ? Settings.teamShips[team] : 0;
-
-            _shipType = t;
+            _shipType = team >= 0 ? Settings.teamShips[team] : 0;
 
             _position = position;
             _velocity = velocity;
@@ -158,7 +146,7 @@ namespace Influence
             _syncTime = 0f;
             
             _displayPosition = position;
-            _rotation = (float)Math.Atan2((double)_velocity.Y, (double)_velocity.X);
+            _rotation = (float)Math.Atan2(_velocity.Y, _velocity.X);
 
             _aiOffset = 0;
             _offsetFlockSize = -1;
@@ -172,7 +160,7 @@ namespace Influence
         {
             // Maps world X to a pan of -1 at the left edge through 0 at the centre to 1 at the
             // right edge, clamped.
-            return (float)Math.Min(1, Math.Max((_position.X - Settings.WorldSize.X / 2f) / (Settings.WorldSize.X / 2f), -1));
+            return Math.Min(1, Math.Max((_position.X - Settings.WorldSize.X / 2f) / (Settings.WorldSize.X / 2f), -1));
         }
 
         public float GetPan()
@@ -184,7 +172,7 @@ namespace Influence
             if (_position.X < Settings.CameraPosition.X)
                 pan = (_position.X + Settings.WorldSize.X - Settings.CameraPosition.X - Settings.ScreenSize.X / 2f) / (Settings.ScreenSize.X / 2f);
 
-            return (float)Math.Min(1, Math.Max(pan, -1));
+            return Math.Min(1, Math.Max(pan, -1));
         }
 
         public Matrix GetWorld(Vector2 camBounds)
@@ -203,10 +191,10 @@ namespace Influence
 
         /// <summary>
         /// One simulation step for this ship. distSquareds[me, i] must hold squared distances to
-        /// every flock member with zero meaning itself. bfrfot is indexed by team and may hold
+        /// every flock member with zero meaning itself. biggestFriendlyFlockByTeam is indexed by team and may hold
         /// nulls.
         /// </summary>
-        internal void OldUpdate(float deltaInSec, List<Boid> flock, int me, float[,] distSquareds, ParticleManager pm, int[] teamCounts, Boid[] bfot, Boid[] bfrfot, int[] insigniaCounts)
+        internal void Update(float deltaInSec, List<Boid> flock, int me, float[,] distSquareds, ParticleManager pm, int[] teamCounts, Boid[] biggestFlockByTeam, Boid[] biggestFriendlyFlockByTeam, int[] insigniaCounts)
         {
             Vector2 separation = Vector2.Zero;
             Vector2 alignment = Vector2.Zero;
@@ -299,19 +287,19 @@ namespace Influence
                 // causes a capture.
                 if (_influences[i] > RESISTANCE[Resistance] + _rsAdj)
                 {
-                    bool cntu = false;
+                    bool capture = false;
                     if (Settings.TeamPlay)
                     {
                         if (_team < 0 || i != Settings.teamInsignia[_team])
-                            cntu = true;
+                            capture = true;
                     }
                     else
                     {
                         if (i != Team)
-                            cntu = true;
+                            capture = true;
                     }
 
-                    if (cntu)
+                    if (capture)
                     {
                         bool wasNoTeam = _team == -1;
 
@@ -469,14 +457,14 @@ namespace Influence
 
                             // Above level 5, if another team's leading group has more friendly
                             // neighbours than this ship's, the ship rallies to its own team's
-                            // entry in bfrfot.
+                            // entry in biggestFriendlyFlockByTeam.
                             if (Settings.AILevel > 5 && teamCounts[Team] < flock.Count)
                             {
                                 for (int jk = 0; jk < Settings.PlayerCount; jk++)
                                 {
                                     if (jk != Team)
                                     {
-                                        var b = bfrfot[jk];
+                                        var b = biggestFriendlyFlockByTeam[jk];
 
                                         if (b != null)
                                         {
@@ -484,7 +472,7 @@ namespace Influence
 
                                             if (ffs > FriendlyFlockSize && ffs < teamCounts[Team])
                                             {
-                                                _target = bfrfot[Team];
+                                                _target = biggestFriendlyFlockByTeam[Team];
                                                 break;
                                             }
                                         }
@@ -514,7 +502,7 @@ namespace Influence
                 _velocity *= SPEED[Speed] + _spAdj;
             }
 
-            float ta = (float)Math.Atan2((double)_velocity.Y, (double)_velocity.X);
+            float ta = (float)Math.Atan2(_velocity.Y, _velocity.X);
 
             // If the heading jumps past ±π, the angle is snapped so the smoothing doesn't swing
             // the ship the long way round.
@@ -530,7 +518,7 @@ namespace Influence
 
                 float absRoll = Math.Abs(_roll * 4);
                 if (absRoll > MathHelper.PiOver2)
-                    _roll = (float)Math.Sign(_roll) * MathHelper.PiOver4 / 2f;
+                    _roll = Math.Sign(_roll) * MathHelper.PiOver4 / 2f;
 
                 _rotation = .7f * _rotation + .3f * ta;
             }
@@ -638,7 +626,7 @@ namespace Influence
         {
             float dist = -1;
 
-            Boid b2 = null;
+            Boid nearest = null;
             for (int j = 0; j < flock.Count; j++)
             {
                 var b = flock[j];
@@ -648,12 +636,12 @@ namespace Influence
                     if (dist < 0 || dist > thisDist)
                     {
                         dist = thisDist;
-                        b2 = b;
+                        nearest = b;
                     }
                 }
             }
 
-            return b2;
+            return nearest;
         }
 
         private Vector2 SteerTo(Vector2 target)
@@ -777,7 +765,7 @@ namespace Influence
         {
             get
             {
-                return _st & 3;
+                return _shipType & 3;
             }
         }
 
@@ -785,7 +773,7 @@ namespace Influence
         {
             get
             {
-                return (_st & 12) >> 2;
+                return (_shipType & 12) >> 2;
             }
         }
 
@@ -793,14 +781,12 @@ namespace Influence
         {
             get
             {
-                return (_st & 48) >> 4;
+                return (_shipType & 48) >> 4;
             }
         }
 
         internal void Draw(SpriteBatch spriteBatch)
         {
-            int h = spriteBatch.GraphicsDevice.Viewport.Height;
-
             DrawModel(Flock.core);
             if (Agility > 0)
                 DrawModel(Flock.agility[Agility - 1]);
@@ -854,7 +840,7 @@ namespace Influence
         internal void DrawTrail(BoidParticleManager ps)
         {
             float infl = 0, inflScnd = 0;
-            int teamHighestInfl = -1, insgHiInfl = -1;
+            int teamHighestInfl = -1, teamSecondInfl = -1;
 
             for (int i = 0; i < _influences.Length; i++)
             {
@@ -872,7 +858,7 @@ namespace Influence
                     if (_influences[i] > infl)
                     {
                         inflScnd = infl;
-                        insgHiInfl = teamHighestInfl;
+                        teamSecondInfl = teamHighestInfl;
                         teamHighestInfl = i;
                         infl = _influences[i];
                     }
@@ -886,14 +872,14 @@ namespace Influence
                 if (teamHighestInfl >= 0)
                     teamHighestInfl = _nearestTeamByInsignia[teamHighestInfl];
 
-                if (insgHiInfl >= 0)
-                    insgHiInfl = _nearestTeamByInsignia[insgHiInfl];
+                if (teamSecondInfl >= 0)
+                    teamSecondInfl = _nearestTeamByInsignia[teamSecondInfl];
             }
 
-            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
-            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
-            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
-            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), insgHiInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
+            ps.AddParticle(new Vector3(_displayPosition.X + Settings.WorldSize.X, _displayPosition.Y + Settings.WorldSize.Y, 0f), _team, Speed, _rotation + MathHelper.PiOver2, teamHighestInfl, infl / (RESISTANCE[Resistance] + _rsAdj), teamSecondInfl, inflScnd / (RESISTANCE[Resistance] + _rsAdj));
         }
 
         internal BoidInfo GetBoidInfo()

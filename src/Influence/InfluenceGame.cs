@@ -211,11 +211,10 @@ namespace Influence
             newTrails.Update(gameTime);
             background.Update(dt, settings, flock);
             RelativeMouseState mouseState = new RelativeMouseState(Mouse.GetState(), view);
-            Vector2 cursor = new Vector2(mouseState.X, mouseState.Y);
             if (!gameOver)
                 levelTime += dt;
             int scrollW = mouseState.ScrollWheelValue;
-            float oldMinZoom = settings.Zoom;
+            float oldZoom = settings.Zoom;
             if (scrollW > lastScroll && targetZoom == 1f && !gameOver)
                 //ZOOM
                 targetZoom *= 1.5f;
@@ -249,9 +248,9 @@ namespace Influence
                 settings.Zoom = targetZoom;
             // When the zoom crosses MinZoom upward, the projection switches to the full display
             // size. Crossing downward restores the windowed projection below.
-            if (oldMinZoom < MinZoom && settings.Zoom >= MinZoom)
+            if (oldZoom < MinZoom && settings.Zoom >= MinZoom)
                 SwitchToFullscreen();
-            if (oldMinZoom >= MinZoom && settings.Zoom < MinZoom)
+            if (oldZoom >= MinZoom && settings.Zoom < MinZoom)
             {
                 float newZoom = 15f;
                 settings.projection = Matrix.CreatePerspective(view.Width / newZoom, view.Height / newZoom, 1000f / newZoom, 10000f);
@@ -607,20 +606,20 @@ namespace Influence
             // Every boid is given the team of the first non-neutral boid found. When that boid is
             // found, the loop restarts at 0 so earlier boids are also converted. Index 0 is
             // handled in the same pass that resets the loop, and the loop then continues from 1.
-            int ttt = flock.GetBoidInfo().Count;
-            int rand = -1;
-            for (int i = 0; i < ttt; i++)
+            int count = flock.GetBoidInfo().Count;
+            int firstTeam = -1;
+            for (int i = 0; i < count; i++)
             {
                 BoidInfo bi = flock.GetBoidInfo(i);
-                if (rand == -1 && bi.Team != -1)
+                if (firstTeam == -1 && bi.Team != -1)
                 {
-                    rand = bi.Team;
+                    firstTeam = bi.Team;
                     i = 0;
                     bi = flock.GetBoidInfo(i);
                 }
-                if (rand >= 0)
+                if (firstTeam >= 0)
                 {
-                    bi.Team = rand;
+                    bi.Team = firstTeam;
                     flock.SetBoidInfo(i, bi, this.Rings);
                 }
             }
