@@ -1,378 +1,344 @@
 #region Using Statements
 using System;
-using System.Linq;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
+using NetworkStateManagement.Achievements;
 #endregion
 
 namespace NetworkStateManagement.Screens
 {
-    /// <summary>
-    /// Hover area that only tracks whether the mouse is inside a fixed rectangle, so its
-    /// description can be shown.
-    /// </summary>
-    class InfoBox : GuiElement
+    internal class OptionsScreen : MenuScreen
     {
-        private Rectangle _location;
-
-        public string LongDesc { get; protected set; }
-        public bool IsMouseOver { get; protected set; }
-
-        public InfoBox(Rectangle location, string description)
-        {
-            _location = location;
-            LongDesc = description;
-        }
-
-        public void HandleInput(InputState input)
-        {
-            Point mousePos = new Point(input.CurrentMouseState.X, input.CurrentMouseState.Y);           
-            IsMouseOver = _location.Contains(mousePos);
-        }
-    }
-    /// <summary>
-    /// On/off switch laid out at fixed screen x coordinates around the given vertical centre.
-    /// </summary>
-    class CheckBox : GuiElement
-    {
-        public bool Value { get; protected set; }
-        public bool Active = false;
-        private float yPos;
-        Rectangle totalArea;
-        Vector2 on, off;
-        bool onHiglighted = false;
-        bool offHighlighted = false;
-        string title;
-        public bool IsMouseOver { get; protected set; }
-        public string LongDesc { get; protected set; }
-
-        protected SoundEffect mouseOverSound;
-        protected SoundEffect clickSound;
-
-        public CheckBox(string title, string longDesc, float yPos, bool initialValue, SoundEffect mouseOverSound,
-            SoundEffect clickSound)
-        {
-            this.mouseOverSound = mouseOverSound;
-            this.clickSound = clickSound;
-
-            this.title = title;
-            LongDesc = longDesc;
-
-            Value = initialValue;
-            this.yPos = yPos;
-
-            // Hover area spans 650 to 1067 in x and 30 pixels in height, centred on yPos.
-            totalArea = new Rectangle(650, (int)yPos - 15, 417, 30);
-
-            on = new Vector2(780, yPos);
-            off = new Vector2(830, yPos);
-
-            // The box is active as soon as it is built, so SetValue does nothing until Active is
-            // cleared.
-            Active = true;
-        }
-
-        /// <summary>
-        /// set the value of this check box
-        /// will only work if the check box is not active
-        /// </summary>
-        public void SetValue(bool value)
-        {
-            if (!Active)
-                Value = value;
-        }
-
-        public void HandleInput(InputState input)
-        {
-            bool clicked = false;
-
-            // Previous hover states are kept so the hover sound plays only on the frame the mouse
-            // enters an area, not every frame.
-            bool wasMouseOver = IsMouseOver;
-            bool wasOnHighlighted = onHiglighted;
-            bool wasOffHighlighted = offHighlighted;
-            Vector2 m = new Vector2(input.CurrentMouseState.X, input.CurrentMouseState.Y);
-            IsMouseOver = totalArea.Contains(new Point(input.CurrentMouseState.X, input.CurrentMouseState.Y));
-            if (Active)
-            {
-                // Each label counts as hovered within 30 pixels of its centre. The labels sit 50
-                // pixels apart, so both can be highlighted at once in the overlap.
-                onHiglighted = (on - m).LengthSquared() < 30 * 30;
-                offHighlighted = (off - m).LengthSquared() < 30 * 30;               
-
-                if (input.IsNewMouseClick(true))
-                {
-                    if (onHiglighted)
-                    {
-                        Value = true;
-                        clickSound.Play();
-                        clicked = true;
-                    }
-                    if (offHighlighted)
-                    {
-                        Value = false;
-                        clickSound.Play();
-                        clicked = true;
-                    }
-                }
-            }
-
-            // A click suppresses the hover sound so the two sounds do not play together.
-            if (!clicked)
-            {
-                if ((IsMouseOver && !wasMouseOver) || (!wasOnHighlighted && onHiglighted) || (!wasOffHighlighted && offHighlighted))
-                    mouseOverSound.Play();
-            }
-        }
-
-        public void Draw(SpriteBatch spriteBatch, SpriteFont font, float alpha)
-        {
-            Color normalColor = (FCOptions.DarkBG ? Color.White : Color.Black) * alpha;
-            Color hilightColor = (FCOptions.DarkBG ? Color.White : Color.Black) * (0.5f * alpha);
-
-            // The title is right-aligned to x = 725 and vertically centred on yPos.
-            spriteBatch.DrawString(font, title, new Vector2(725 - font.MeasureString(title).X, yPos - font.MeasureString(title).Y / 2), IsMouseOver ? normalColor : hilightColor);
-
-            // The current value and any hovered label draw at full strength, and the rest at half.
-            spriteBatch.DrawString(font, "on", on - font.MeasureString("on") / 2, onHiglighted ? normalColor : (Value ? normalColor : hilightColor));
-            spriteBatch.DrawString(font, "off", off - font.MeasureString("off") / 2, offHighlighted ? normalColor : (Value ? hilightColor : normalColor));
-        }
-    }
-
-    /// <summary>
-    /// Numeric slider with a draggable bar and a box for typing a value. Only numpad digits,
-    /// Backspace and Enter edit the typed value.
-    /// </summary>
-    class Slider : GuiElement
-    {
-        private static readonly Keys[] numKeys = { Keys.NumPad0, Keys.NumPad1, Keys.NumPad2, Keys.NumPad3, Keys.NumPad4, Keys.NumPad5, Keys.NumPad6, Keys.NumPad7, Keys.NumPad8, Keys.NumPad9};
-
-        public int Value { get; protected set; }
-        public bool IsMouseOver { get; protected set; }
-        private Texture2D bar;
-        private Texture2D indicator;
+        private MainMenuEntry back;
+        private MainMenuEntry allegiance;
+        private MainMenuEntry clearSave;
+        private MainMenuEntry credits;
+        private MainMenuEntry achievements;
+        private SpriteFont TinyFont;
+        private Slider saveSlot;
+        private Slider music;
+        private CheckBox darkBG;
+        private CheckBox rightClickRestart;
+        private CheckBox startZoomedIn;
+        private CheckBox fastGraphics;
+        private Texture2D wideGrid;
+        private Texture2D wideGridB;
         private Texture2D dot;
+        private Texture2D[] allegiances;
+        private List<GuiElement> elements;
+        private List<InfoBox> infoBoxen;
+        private Vector2 saveSlotInfoLocation;
+        private Vector2 timeOffset;
+        private Vector2 insigniaOffset;
+        private Vector2 firstColumnBottomOffset;
+        private Vector2 secondColumnBottomOffset;
+        private Vector2 clearSaveOffset;
 
-        /// <summary>
-        /// if true, active anre slider is being changed
-        /// </summary>
-        public bool IsBeingChanged { get; protected set; }
-
-        /// <summary>
-        /// if false, the slider ignores input
-        /// </summary>
-        public bool Active = false;
-        private Vector2 indicatorCenter;
-
-        private int minVal;
-        private int maxVal;
-
-        private Vector2 textPos;
-        private Rectangle sliderRect;
-        private Rectangle valueBox;
-        private Rectangle fullArea;
-
-        private int textValue;
-        private bool valueSelected;
-        private bool valueHighlighted;
-
-        private string title;
-        public string LongDesc { get; protected set; }
-
-        protected SoundEffect mouseOverSound;
-        protected SoundEffect clickSound;
-
-        public Slider(string title, string longDesc, Rectangle location, Texture2D bar, Texture2D dot, Texture2D marker, int minVal, int maxVal, int initialVal,
-            SoundEffect mouseOverSound, SoundEffect clickSound)
+        public OptionsScreen()
+            : base("options")
         {
-            this.mouseOverSound = mouseOverSound;
-            this.clickSound = clickSound;
+            back = new MainMenuEntry("back");
+            back.Selected += new EventHandler<PlayerIndexEventArgs>(OnCancel);
+            MenuEntries.Add(back);
 
-            Value = initialVal;
+            allegiance = new MainMenuEntry("change allegiance");
+            allegiance.Selected += new EventHandler<PlayerIndexEventArgs>(allegiance_Selected);
+            MenuEntries.Add(allegiance);
 
-            this.minVal = minVal;
-            this.maxVal = maxVal;
+            clearSave = new MainMenuEntry("clear data");
+            clearSave.Selected += new EventHandler<PlayerIndexEventArgs>(clearSave_Selected);
+            MenuEntries.Add(clearSave);
 
-            this.bar = bar;
-            this.dot = dot;
-            LongDesc = longDesc;
+            credits = new MainMenuEntry("credits");
+            credits.Selected += new EventHandler<PlayerIndexEventArgs>(credits_Selected);
+            MenuEntries.Add(credits);
 
-            indicator = marker;
-            indicatorCenter = new Vector2(marker.Width, marker.Height) / 2;
+            achievements = new MainMenuEntry("achievements");
+            achievements.Selected += new EventHandler<PlayerIndexEventArgs>(achievements_Selected);
+            MenuEntries.Add(achievements);
 
-            this.title = title;
-
-            // The bar is inset 20 pixels on the left and leaves 60 pixels on the right, where the
-            // 40-pixel value box sits.
-            sliderRect = new Rectangle(location.Left + 20, location.Top, location.Width - 80, location.Height);
-            valueBox = new Rectangle(location.Right - 40, location.Top, 40, location.Height);
-            textPos = new Vector2(location.Left, location.Center.Y);
-
-            fullArea = location;
-            Active = true;
+            // This allows the screen to have no highlighted entry while the mouse is over the
+            // sliders and check boxes instead.
+            CanSelectNone = true;
         }
 
-        /// <summary>
-        /// set the value of this slider
-        /// will only work if the slider is not active
-        /// </summary>
-        public void SetValue(int value)
+        private void achievements_Selected(object sender, PlayerIndexEventArgs e)
         {
-            if (!Active)
-                Value = Math.Max(minVal, Math.Min(maxVal, value));
+            this.ScreenManager.AddScreen(new AchievementListScreen(), e.PlayerIndex);
         }
 
-        public void HandleInput(InputState input)
+        private void credits_Selected(object sender, PlayerIndexEventArgs e)
         {
-            Point mousePos = new Point(input.CurrentMouseState.X, input.CurrentMouseState.Y);
-            
-            bool wasMouseOver = IsMouseOver;
-            // Hover stays on while dragging or typing, even when the mouse leaves the area.
-            IsMouseOver = IsBeingChanged || valueSelected || fullArea.Contains(mousePos);
-                
-           
-            if (Active)
+            this.ScreenManager.AddScreen(new SimpleCreditsScreen(), e.PlayerIndex);
+        }
+
+        private void clearSave_Selected(object sender, PlayerIndexEventArgs e)
+        {
+            // Unlike the other entries, this one passes ControllingPlayer on instead of the player
+            // index that made the selection.
+            this.ScreenManager.AddScreen(new ConfirmClearSaveScreen(), ControllingPlayer);
+        }
+
+        private void allegiance_Selected(object sender, PlayerIndexEventArgs e)
+        {
+            this.ScreenManager.AddScreen(new AllegianceSelectScreen(), e.PlayerIndex);
+        }
+
+        public override void LoadContent()
+        {
+            ContentManager content = this.ScreenManager.Game.Content;
+            TinyFont = content.Load<SpriteFont>("tinyfont");
+            clearSave.CustomFont = TinyFont;
+            allegiance.CustomFont = this.ScreenManager.SmallFont;
+            achievements.CustomFont = this.ScreenManager.SmallFont;
+            wideGrid = content.Load<Texture2D>("grid_wide");
+            wideGridB = content.Load<Texture2D>("grid_wideB");
+            allegiances = new Texture2D[17];
+            for (int i = 0; i < 17; i++)
             {
-                if (input.IsNewMouseClick(true))
-                {
-                    if (valueBox.Contains(mousePos))
-                    {
-                        valueSelected = true;
-                        valueHighlighted = true;
-                        // Typing starts from the current value but highlighted, so the first digit
-                        // replaces it instead of appending.
-                        textValue = Value;
-                        clickSound.Play();
-                        // Resetting the previous hover state stops the hover sound from also
-                        // playing on this click.
-                        wasMouseOver = IsMouseOver;
-                    }
-                    else
-                    {
-                        if (sliderRect.Contains(mousePos))
-                        {
-                            IsBeingChanged = true;
-                            clickSound.Play();
-                            wasMouseOver = IsMouseOver;
-                        }
-
-                        // Clicking anywhere else commits nothing typed: the typed text is dropped
-                        // and Value is only clamped.
-                        Value = Math.Max(minVal, Math.Min(maxVal, Value));
-                        valueSelected = false;
-
-                    }
-                }
-
-                if (input.CurrentMouseState.LeftButton == ButtonState.Pressed && IsBeingChanged)
-                {
-                    // Maps the mouse x across the bar to the range, rounded. For example, with a
-                    // range of 0 to 100 and a 200-pixel bar, x = Left + 50 gives 25. The result is
-                    // clamped because the mouse can leave the bar while dragging.
-                    Value = (int)Math.Round((float)(mousePos.X - sliderRect.Left) / sliderRect.Width * (maxVal - minVal)) + minVal;
-                    Value = Math.Max(minVal, Math.Min(maxVal, Value));
-                }
-                else
-                {
-                    IsBeingChanged = false;
-                }
-
-                if (valueSelected)
-                {
-                    PlayerIndex throwaway;
-
-                    for (int i = 0; i < numKeys.Length; i++)
-                    {
-                        if (input.IsNewKeyPress(numKeys[i], null, out throwaway))
-                        {
-                            if (valueHighlighted)
-                            {
-                                textValue = 0;
-                                valueHighlighted = false;
-                            }
-
-                            // Digits append in base 10, with i taken from the position in numKeys.
-                            // No cap is applied while typing, and the value is only clamped on
-                            // Enter.
-                            textValue = textValue * 10 + i;
-                        }
-                    }
-
-                    if (input.IsNewKeyPress(Keys.Back, null, out throwaway))
-                    {
-                        if (valueHighlighted)
-                        {
-                            textValue = 0;
-                        }
-
-                        // Backspace drops the last digit, so for example 123 becomes 12.
-                        textValue = textValue / 10;
-                    }
-
-                    if (input.IsNewKeyPress(Keys.Enter, null, out throwaway))
-                    {
-                        valueSelected = false;
-                        valueHighlighted = false;
-                        Value = Math.Max(minVal, Math.Min(maxVal, textValue));
-                    }
-                }
-
-                if (!wasMouseOver && IsMouseOver)
-                    mouseOverSound.Play();
+                allegiances[i] = content.Load<Texture2D>("Insignia/i" + i);
             }
-        }
+            dot = content.Load<Texture2D>("dot");
+            Texture2D sliderBar = content.Load<Texture2D>("sliderBar");
+            Texture2D sliderHandle = content.Load<Texture2D>("slider");
 
-        public void Draw(SpriteBatch spriteBatch, SpriteFont font, float alpha)
-        {
-            Color color = ((IsMouseOver ? FCOptions.DarkBG ? Color.White : Color.Black : FCOptions.DarkBG ? Color.White : Color.Black)
-                * ((IsMouseOver ? 1f : .5f) * alpha));
+            // The slot slider runs from 1 to 10, so FCOptions.SaveSlot covers 0 to 9. Music runs
+            // from 0 to 10.
+            saveSlot = new Slider("save slot", "Choose a save file to use.", new Rectangle(156, 215, 275, 30), sliderBar, dot, sliderHandle, 1, 10, FCOptions.SaveSlot + 1, this.ScreenManager.MouseOverSound, this.ScreenManager.ClickSound);
+            music = new Slider("music volume", "Set the volume of the music.", new Rectangle(725, 215, 250, 30), sliderBar, dot, sliderHandle, 0, 10, FCOptions.MusicVolume, this.ScreenManager.MouseOverSound, this.ScreenManager.ClickSound);
+            darkBG = new CheckBox("dark theme", "Use a darker background color.", 175f, FCOptions.DarkBG, this.ScreenManager.MouseOverSound, this.ScreenManager.ClickSound);
+            rightClickRestart = new CheckBox("quick restart", "Right clicking restarts the current plane.", 285f, FCOptions.AllowRightClickRestart, this.ScreenManager.MouseOverSound, this.ScreenManager.ClickSound);
+            startZoomedIn = new CheckBox("start zoomed in", "Zoom in at the beginning of each game.", 340f, FCOptions.StartZoomedIn, this.ScreenManager.MouseOverSound, this.ScreenManager.ClickSound);
+            fastGraphics = new CheckBox("faster graphics", "Disables some advanced graphical effects, which may increase game speed on some systems.", 395f, FCOptions.FastGraphics, this.ScreenManager.MouseOverSound, this.ScreenManager.ClickSound);
 
-            Vector2 sizeOfText = font.MeasureString(title);
-            spriteBatch.DrawString(font, title, textPos - new Vector2(sizeOfText.X, sizeOfText.Y / 2), color);
+            elements = new List<GuiElement>();
+            elements.Add(saveSlot);
+            elements.Add(darkBG);
+            elements.Add(music);
+            elements.Add(rightClickRestart);
+            elements.Add(startZoomedIn);
+            elements.Add(fastGraphics);
 
-            // Done once, on the first draw, because the title width needs a font. After that the
-            // hover area also covers the title text to the left.
-            if (!addedTextToFullArea)
+            infoBoxen = new List<InfoBox>();
+            saveSlotInfoLocation = new Vector2(150f, 259f);
+            timeOffset = new Vector2(315f, 0f);
+            insigniaOffset = new Vector2(2f, 25f);
+            firstColumnBottomOffset = new Vector2(42f, 65f);
+            secondColumnBottomOffset = new Vector2(165f, 65f);
+            clearSaveOffset = new Vector2(30f, 80f);
+
+            SpriteFont smallFont = this.ScreenManager.SmallFont;
+            infoBoxen.Add(new InfoBox(new Rectangle(89, 175 - smallFont.LineSpacing / 2, 130, smallFont.LineSpacing), "View completed and remaining achievements."));
+
+            // FCOptions.TimePlayed counts minutes, so 1440 splits off days and 60 splits hours
+            // from minutes; seconds come separately from SecondsPlayed. For example, 1501 minutes
+            // and 7 seconds reads "1:01:01:07".
+            string timePlayed = FCOptions.TimePlayed / 1440ul + ":" + (FCOptions.TimePlayed % 1440ul / 60ul).ToString("00") + ":" + (FCOptions.TimePlayed % 60ul).ToString("00") + ":" + FCOptions.SecondsPlayed.ToString("00");
+            float timeWidth = smallFont.MeasureString(timePlayed).X;
+            // The box is right-aligned to the same point the time string is drawn against in Draw,
+            // padded 16 pixels wider than the measured text. It is measured once here, so its
+            // width stays as it was when the screen loaded.
+            infoBoxen.Add(new InfoBox(new Rectangle((int)(saveSlotInfoLocation.X + timeOffset.X - 17f - timeWidth), (int)(saveSlotInfoLocation.Y + timeOffset.Y), (int)timeWidth + 16, smallFont.LineSpacing), "Time played (days, hours, minutes, seconds)"));
+
+            // The rows of the statistics columns sit a fixed number of TinyFont lines above each
+            // column's bottom offset, so these boxes line up with the text drawn in Draw.
+            infoBoxen.Add(new InfoBox(new Rectangle((int)(saveSlotInfoLocation.X + firstColumnBottomOffset.X - 2f), (int)(saveSlotInfoLocation.Y + firstColumnBottomOffset.Y) - 3 * TinyFont.LineSpacing, 70, TinyFont.LineSpacing), "Ids influenced."));
+            infoBoxen.Add(new InfoBox(new Rectangle((int)(saveSlotInfoLocation.X + firstColumnBottomOffset.X - 2f), (int)(saveSlotInfoLocation.Y + firstColumnBottomOffset.Y) - TinyFont.LineSpacing, 70, TinyFont.LineSpacing), "Total ids controlled."));
+            // The clear-data hover box is shifted left and up from where clearSave is drawn,
+            // matching that entry's drawn area in its own font.
+            infoBoxen.Add(new InfoBox(new Rectangle((int)(saveSlotInfoLocation.X + clearSaveOffset.X) - 38, (int)(saveSlotInfoLocation.Y + clearSaveOffset.Y) - 7, 75, clearSave.CustomFont.LineSpacing), "Clear the data in this save slot."));
+            infoBoxen.Add(new InfoBox(new Rectangle((int)(saveSlotInfoLocation.X + secondColumnBottomOffset.X - 2f), (int)(saveSlotInfoLocation.Y + secondColumnBottomOffset.Y) - 3 * TinyFont.LineSpacing, 200, TinyFont.LineSpacing), "Games played (games won) offline."));
+            infoBoxen.Add(new InfoBox(new Rectangle((int)(saveSlotInfoLocation.X + secondColumnBottomOffset.X - 2f), (int)(saveSlotInfoLocation.Y + secondColumnBottomOffset.Y) - TinyFont.LineSpacing, 200, TinyFont.LineSpacing), "Games played (games won) online."));
+            infoBoxen.Add(new InfoBox(new Rectangle(89, 395 - smallFont.LineSpacing / 2, 150, smallFont.LineSpacing), "Choose a different allegiance."));
+
+            // The info boxes join elements after the sliders and check boxes, so GetMenuItemDesc
+            // checks the controls first when two areas overlap under the mouse.
+            foreach (InfoBox infoBox in infoBoxen)
             {
-                fullArea.Width += (int)sizeOfText.X;
-                fullArea.X -= (int)sizeOfText.X;
-                addedTextToFullArea = true;
+                elements.Add(infoBox);
             }
 
-            spriteBatch.Draw(bar, sliderRect, color);
-            // Clamps again because a typed value being shown may lie out of range. maxVal must
-            // differ from minVal or this divides by zero.
-            Vector2 ind = new Vector2(sliderRect.Left + (((float)Math.Max(minVal, Math.Min(maxVal, Value)) - minVal)/(maxVal - minVal)) * sliderRect.Width, sliderRect.Center.Y);
-            spriteBatch.Draw(indicator, ind - indicatorCenter, color);
-
-            if (valueHighlighted)
-                spriteBatch.Draw(dot, valueBox, (FCOptions.DarkBG ? Color.White : Color.Black) * .2f);
-
-            global::Influence.Util.DrawRect(spriteBatch, dot, valueBox, 2, valueSelected ? Color.White : color);
-
-            spriteBatch.DrawString(font, GetValueString(Value), new Vector2(valueBox.X + 5, valueBox.Center.Y - font.LineSpacing / 2), valueSelected ? Color.White : color);
+            base.LoadContent();
         }
 
-        private bool addedTextToFullArea = false;
+        public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
+        {
+            // Settings are copied back only while this screen is active, so nothing is written
+            // while a confirm or sub-screen sits on top.
+            if (IsActive)
+            {
+                // The slider shows slots starting at 1 and FCOptions stores them starting at 0.
+                // Each setting is written only when it differs, so FCOptions is not set again
+                // every frame.
+                if (saveSlot.Value - 1 != FCOptions.SaveSlot)
+                {
+                    FCOptions.SaveSlot = saveSlot.Value - 1;
+                }
+                if (darkBG.Value != FCOptions.DarkBG)
+                {
+                    FCOptions.DarkBG = darkBG.Value;
+                }
+                if (rightClickRestart.Value != FCOptions.AllowRightClickRestart)
+                {
+                    FCOptions.AllowRightClickRestart = rightClickRestart.Value;
+                }
+                // Any change to a non-zero volume unlocks the achievement, including moves between
+                // two non-zero values. Turning the music down to 0 does not unlock it.
+                if (music.Value != FCOptions.MusicVolume)
+                {
+                    if (music.Value != 0)
+                    {
+                        AchievementManager.SetUnlocked(AchievementManager.Achievement.BringOnTheNoise, true, this.ScreenManager.Game);
+                    }
+                    FCOptions.MusicVolume = music.Value;
+                }
+                if (startZoomedIn.Value != FCOptions.StartZoomedIn)
+                {
+                    FCOptions.StartZoomedIn = startZoomedIn.Value;
+                }
+                if (fastGraphics.Value != FCOptions.FastGraphics)
+                {
+                    FCOptions.FastGraphics = fastGraphics.Value;
+                }
+            }
+            base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+        }
 
         /// <summary>
-        /// While typing, shows the typed text instead of the committed value.
+        /// Each control and info box gets input before the base menu handles it. The list of
+        /// controls here has to be kept in step with elements when a control is added.
         /// </summary>
-        protected virtual String GetValueString(int value)
+        public override void HandleInput(InputState input)
         {
-            if (valueSelected)
-                return textValue.ToString();
-
-            return value.ToString();
+            saveSlot.HandleInput(input);
+            darkBG.HandleInput(input);
+            music.HandleInput(input);
+            rightClickRestart.HandleInput(input);
+            startZoomedIn.HandleInput(input);
+            fastGraphics.HandleInput(input);
+            foreach (InfoBox infoBox in infoBoxen)
+            {
+                infoBox.HandleInput(input);
+            }
+            base.HandleInput(input);
         }
 
-        public static void DrawCenteredText(SpriteBatch spriteBatch, SpriteFont font, string text, Vector2 pos, Color color)
+        public override void Draw(GameTime gameTime)
         {
-            Vector2 halfSize = font.MeasureString(text) / 2;
-            spriteBatch.DrawString(font, text, pos - halfSize, color);
+            SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
+            // Squaring the transition position eases the slide. The title and bottom entries move
+            // off by up to 512 and 100 pixels as the screen transitions.
+            float transitionOffset = (float)Math.Pow(TransitionPosition, 2d);
+            Vector2 titlePosition = new Vector2(533f, 94f);
+            Color gridColor = Color.White * (TransitionAlpha / 255f);
+            Color textColor = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
+            // The description text fades from half opacity down to nothing as the screen
+            // transitions out.
+            Color descColor = (FCOptions.DarkBG ? Color.White : Color.Black) * (0.5f * (1f - TransitionPosition));
+            SpriteFont font = this.ScreenManager.SmallFont;
+            titlePosition.Y -= transitionOffset * 512f;
+            SpriteFont titleFont = this.ScreenManager.TitleFont;
+            Vector2 titleOrigin = titleFont.MeasureString(MenuTitle) / 2f;
+
+            spriteBatch.Begin();
+            // The grid is bottom-centred at x 533 on a 600-pixel-high area. wideGrid's size is
+            // used for both textures, so wideGridB is expected to have the same dimensions.
+            spriteBatch.Draw(FCOptions.DarkBG ? wideGridB : wideGrid, new Vector2(533 - wideGrid.Width / 2, 600 - wideGrid.Height), gridColor);
+
+            // An entry is drawn with style 0 when it is selected and style 2 otherwise.
+            back.Draw(this, new Vector2(35f, 580f + 100f * transitionOffset), SelectedEntry == MenuEntries.IndexOf(back) ? 0 : 2, gameTime);
+            credits.Draw(this, new Vector2(1020f, 580f + 100f * transitionOffset), SelectedEntry == MenuEntries.IndexOf(credits) ? 0 : 2, gameTime);
+            allegiance.Draw(this, new Vector2(155f, 395f), SelectedEntry == MenuEntries.IndexOf(allegiance) ? 0 : 2, gameTime);
+            achievements.Draw(this, new Vector2(138f, 175f), SelectedEntry == MenuEntries.IndexOf(achievements) ? 0 : 2, gameTime);
+
+            spriteBatch.DrawString(titleFont, MenuTitle, titlePosition, textColor, 0f, titleOrigin, 1f, SpriteEffects.None, 0f);
+
+            saveSlot.Draw(spriteBatch, font, 1f - TransitionPosition);
+            darkBG.Draw(spriteBatch, font, 1f - TransitionPosition);
+            music.Draw(spriteBatch, font, 1f - TransitionPosition);
+            rightClickRestart.Draw(spriteBatch, font, 1f - TransitionPosition);
+            startZoomedIn.Draw(spriteBatch, font, 1f - TransitionPosition);
+            fastGraphics.Draw(spriteBatch, font, 1f - TransitionPosition);
+
+            string desc = GetMenuItemDesc();
+            spriteBatch.DrawString(font, desc, new Vector2(533f, 550f) - font.MeasureString(desc) / 2f, descColor);
+
+            // PlayerInsignia indexes the 17 textures loaded in LoadContent, so it must stay within
+            // 0 to 16.
+            spriteBatch.Draw(allegiances[(int)FCOptions.PlayerInsignia], new Rectangle((int)(saveSlotInfoLocation.X + insigniaOffset.X), (int)(saveSlotInfoLocation.Y + insigniaOffset.Y), 32, 32), FCOptions.PlayerColor);
+
+            // An unnamed slot shows only "empty slot". Its statistics and the clear-data entry are
+            // drawn only when the slot has a name.
+            if (string.IsNullOrEmpty(FCOptions.Name))
+            {
+                spriteBatch.DrawString(this.ScreenManager.SmallFont, "empty slot", saveSlotInfoLocation + new Vector2(2f, 0f), textColor);
+            }
+            else
+            {
+                spriteBatch.DrawString(TinyFont, FCOptions.Name, saveSlotInfoLocation, textColor);
+
+                string timePlayed = FCOptions.TimePlayed / 1440ul + ":" + (FCOptions.TimePlayed % 1440ul / 60ul).ToString("00") + ":" + (FCOptions.TimePlayed % 60ul).ToString("00") + ":" + FCOptions.SecondsPlayed.ToString("00");
+                // The time is right-aligned at saveSlotInfoLocation plus timeOffset. It is
+                // measured with SmallFont but drawn in TinyFont, in the same way as its hover box.
+                spriteBatch.DrawString(TinyFont, timePlayed, saveSlotInfoLocation + timeOffset + new Vector2(-this.ScreenManager.SmallFont.MeasureString(timePlayed).X, 0f), textColor);
+
+                spriteBatch.DrawString(TinyFont, "ids taken: " + GetShortForm(FCOptions.BoidsOvertaken), saveSlotInfoLocation + firstColumnBottomOffset + new Vector2(0f, -3 * TinyFont.LineSpacing), textColor);
+                spriteBatch.DrawString(TinyFont, "ids won: " + GetShortForm(FCOptions.BoidsWon), saveSlotInfoLocation + firstColumnBottomOffset + new Vector2(0f, -1.5f * TinyFont.LineSpacing), textColor);
+                spriteBatch.DrawString(TinyFont, "offline: " + (FCOptions.SingleWins + FCOptions.SingleLosses) + " (" + FCOptions.SingleWins + " won)", saveSlotInfoLocation + secondColumnBottomOffset + new Vector2(0f, -3 * TinyFont.LineSpacing), textColor);
+                spriteBatch.DrawString(TinyFont, "online: " + (FCOptions.MultiWins + FCOptions.MultiLosses) + " (" + FCOptions.MultiWins + " won)", saveSlotInfoLocation + secondColumnBottomOffset + new Vector2(0f, -1.5f * TinyFont.LineSpacing), textColor);
+
+                clearSave.Draw(this, saveSlotInfoLocation + clearSaveOffset, SelectedEntry == MenuEntries.IndexOf(clearSave) ? 0 : 2, gameTime);
+            }
+
+            spriteBatch.End();
+        }
+
+        /// <summary>
+        /// This returns the hover text of the first element under the mouse, in the order of
+        /// elements. It returns an empty string when nothing is hovered.
+        /// </summary>
+        private string GetMenuItemDesc()
+        {
+            foreach (GuiElement element in elements)
+            {
+                if (element.IsMouseOver)
+                {
+                    return element.LongDesc;
+                }
+            }
+            return "";
+        }
+
+        /// <summary>
+        /// Large counts are cut down to fit the narrow columns. Values under 10000 are shown in
+        /// full. Above that, each step divides by a power of 1000 and truncates, so 12345 becomes
+        /// "12k" and 2500000 becomes "2m". Anything of 10^15 or more is shown with "q".
+        /// </summary>
+        private string GetShortForm(ulong number)
+        {
+            if (number < 10000ul)
+            {
+                return number.ToString();
+            }
+            if (number < 1000000ul)
+            {
+                return (number / 1000ul).ToString() + "k";
+            }
+            if (number < 1000000000ul)
+            {
+                return (number / 1000000ul).ToString() + "m";
+            }
+            if (number < 1000000000000ul)
+            {
+                return (number / 1000000000ul).ToString() + "b";
+            }
+            if (number < 1000000000000000ul)
+            {
+                return (number / 1000000000000ul).ToString() + "t";
+            }
+            return (number / 1000000000000000ul).ToString() + "q";
         }
     }
 }
