@@ -988,27 +988,25 @@ namespace NetworkStateManagement.Screens
                         spriteBatch.End();
                         ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
                         ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
-                        Viewport full = ScreenManager.GraphicsDevice.Viewport;
-                        Viewport game = new Viewport();
-                        game.Width = ScreenManager.GraphicsDevice.DisplayMode.Width;
-                        game.Height = ScreenManager.GraphicsDevice.DisplayMode.Height;
-                        ScreenManager.GraphicsDevice.Viewport = game;
-                        // DrawWinnerModel takes (game, full), but the call passes (full, game), so
-                        // its parameter names are the reverse of the viewports given.
-                        DrawWinnerModel(full, game, Flock.core);
+                        Viewport game = ScreenManager.GraphicsDevice.Viewport;
+                        Viewport full = new Viewport();
+                        full.Width = ScreenManager.GraphicsDevice.DisplayMode.Width;
+                        full.Height = ScreenManager.GraphicsDevice.DisplayMode.Height;
+                        ScreenManager.GraphicsDevice.Viewport = full;
+                        DrawWinnerModel(game, full, Flock.core);
                         if (_settings.GetAgility(_winner) > 0)
                         {
-                            DrawWinnerModel(full, game, Flock.agility[_settings.GetAgility(_winner) - 1]);
+                            DrawWinnerModel(game, full, Flock.agility[_settings.GetAgility(_winner) - 1]);
                         }
                         if (_settings.GetResistance(_winner) > 0)
                         {
-                            DrawWinnerModel(full, game, Flock.resistance[_settings.GetResistance(_winner) - 1]);
+                            DrawWinnerModel(game, full, Flock.resistance[_settings.GetResistance(_winner) - 1]);
                         }
                         if (_settings.GetSpeed(_winner) > 0)
                         {
-                            DrawWinnerModel(full, game, Flock.speed[_settings.GetSpeed(_winner) - 1]);
+                            DrawWinnerModel(game, full, Flock.speed[_settings.GetSpeed(_winner) - 1]);
                         }
-                        ScreenManager.GraphicsDevice.Viewport = full;
+                        ScreenManager.GraphicsDevice.Viewport = game;
                         spriteBatch.Begin();
                     }
 
