@@ -487,13 +487,13 @@ namespace NetworkStateManagement.Screens
         {
             float cutoff_sq = .035f;
             cutoff_sq *= factor;
-            Vector3[] foggybottomlandname = new Vector3[forbiddenColors.Count];
+            Vector3[] takenLabColors = new Vector3[forbiddenColors.Count];
             for (int i = 0; i < forbiddenColors.Count; i++)
             {
-                foggybottomlandname[i] = SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(forbiddenColors[i]));
+                takenLabColors[i] = SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(forbiddenColors[i]));
             }
             for (int i = 0; i < 255; i++) {
-                float distsq = GetMinDistSq(foggybottomlandname, SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(GetColorFromHue((byte)i))), true);
+                float distsq = GetMinDistSq(takenLabColors, SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(GetColorFromHue((byte)i))), true);
                 // A negative distance means the list was empty, so the hue stays enabled.
                 hue.SetActive(i, distsq > cutoff_sq || distsq < 0);
             }
