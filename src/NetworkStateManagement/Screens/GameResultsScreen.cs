@@ -411,8 +411,8 @@ namespace NetworkStateManagement.Screens
                             // The column's top sits at the total of all teams drawn before this
                             // one, plus the unoccupied share. Its height is this team's own share,
                             // plus one pixel so the bands meet without gaps.
-                            Point foo = new Point(x, (int)((cTotal + un) * position.Height / maxTotalBoids));
-                            spriteBatch.Draw(_graphGradient, new Rectangle(foo.X + position.X, foo.Y + position.Y, 1, ((int)(position.Height * fluffedHistory[timestep][teamId] / maxTotalBoids)) + 1), teamId == 0 ? Flock.baseColor : _settings.teamColors[teamId - 1]);
+                            Point columnTop = new Point(x, (int)((cTotal + un) * position.Height / maxTotalBoids));
+                            spriteBatch.Draw(_graphGradient, new Rectangle(columnTop.X + position.X, columnTop.Y + position.Y, 1, ((int)(position.Height * fluffedHistory[timestep][teamId] / maxTotalBoids)) + 1), teamId == 0 ? Flock.baseColor : _settings.teamColors[teamId - 1]);
                         }
                     }
                 }

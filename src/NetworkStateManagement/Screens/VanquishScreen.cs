@@ -87,8 +87,8 @@ namespace NetworkStateManagement.Screens
             ScreenManager.SpriteBatch.Begin();
             // Squaring the transition eases the slide. At 0.5 the entry is drawn at y 605, and
             // when fully off at 1.0 it is drawn at y 680.
-            float num = (float)Math.Pow(TransitionPosition, 2);
-            _vanquish.Draw(this, new Vector2(1020, 580 + 100 * num), SelectedEntry == 0 ? 0 : 2, gameTime);
+            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
+            _vanquish.Draw(this, new Vector2(1020, 580 + 100 * transitionOffset), SelectedEntry == 0 ? 0 : 2, gameTime);
             ScreenManager.SpriteBatch.End();
             if (_settings.Zoom >= 2.0f) ScreenManager.GraphicsDevice.Viewport = fullViewport;
         }
