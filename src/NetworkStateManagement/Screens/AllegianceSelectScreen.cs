@@ -589,16 +589,16 @@ namespace NetworkStateManagement.Screens
                 // The banner slides from y = 350 while the timer is at or above 1 down to y = 550
                 // as the timer nears zero.
                 float offsetAgain = 550 - 200 * MathHelper.Min(messageTimer, 1);
-                string display1 = "What influences you? Choose your allegiance. Identify with what moves you.";
+                string banner = "What influences you? Choose your allegiance. Identify with what moves you.";
                 spriteBatch.Draw(FCOptions.DarkBG ? wideGridB : wideGrid, new Vector2(0, offsetAgain - 50), Color.White * (TransitionAlpha/255f));
                 int j = 0;
-                string[] display2 = TextDrawer.TextDrawer.WrapWord(
-                        display1, ScreenManager.Font,
+                string[] bannerLines = TextDrawer.TextDrawer.WrapWord(
+                        banner, ScreenManager.Font,
                         new Rectangle(0, 0, 867, 0)).ToString().Split(TextDrawer.TextDrawer.NewLine);
                 // This shifts the wrapped block up by a quarter line per extra line so the block
                 // stays centred on offsetAgain. It matches the half-line spacing used below.
-                float drawHere = offsetAgain - ScreenManager.Font.LineSpacing / 4 * (display2.Length - 1);
-                foreach (string desc in display2)
+                float drawHere = offsetAgain - ScreenManager.Font.LineSpacing / 4 * (bannerLines.Length - 1);
+                foreach (string desc in bannerLines)
                 {
                     DrawCenteredText(spriteBatch, ScreenManager.Font, desc, new Vector2(533, drawHere + j * ScreenManager.Font.LineSpacing / 2),
                         (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f));

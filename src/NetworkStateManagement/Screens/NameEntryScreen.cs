@@ -166,10 +166,10 @@ namespace NetworkStateManagement.Screens
 
             spriteBatch.Draw(FCOptions.DarkBG ? gridB : grid, new Vector2(533 - grid.Width / 2, 250f), Color.White * (TransitionAlpha / 255f));
 
-            string name = GetPrompt();
-            var position = new Vector2(533, 275) - ScreenManager.Font.MeasureString(name)/2;
+            string prompt = GetPrompt();
+            var position = new Vector2(533, 275) - ScreenManager.Font.MeasureString(prompt)/2;
 
-            spriteBatch.DrawString(ScreenManager.Font, name, position,
+            spriteBatch.DrawString(ScreenManager.Font, prompt, position,
                                          color);
 
             // The underscore acts as a cursor and is measured with the name so both stay centred

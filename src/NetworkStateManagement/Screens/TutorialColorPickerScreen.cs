@@ -173,14 +173,14 @@ namespace NetworkStateManagement.Screens
 
 
 
-            string colorUsed = "Choose your color and voice by clicking on the spectrum above, then click continue.";
+            string instructions = "Choose your color and voice by clicking on the spectrum above, then click continue.";
 
 
             spriteBatch.Draw(FCOptions.DarkBG?wideGridB:wideGrid, new Vector2(0, 500), col);
             int counter = 0;
             // The instructions are wrapped to 867 px and drawn centred at half line spacing per
             // line.
-            string[] lines = TextDrawer.TextDrawer.WrapWord(colorUsed, ScreenManager.Font, new Rectangle(0, 0, 867, 0)).ToString().Split(TextDrawer.TextDrawer.NewLine);
+            string[] lines = TextDrawer.TextDrawer.WrapWord(instructions, ScreenManager.Font, new Rectangle(0, 0, 867, 0)).ToString().Split(TextDrawer.TextDrawer.NewLine);
             int spacing = ScreenManager.Font.LineSpacing / 4;
 
             foreach (string L in lines)
