@@ -377,8 +377,7 @@ namespace NetworkStateManagement.Screens
 
             if (IsActive)
             {
-                TimeSpan timeSpan = gameTime.ElapsedGameTime;
-                float elapsed = (float)timeSpan.TotalSeconds;
+                float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                 //if hue selected, check color restrictions
                 if (FCOptions.PlayerColor != GetColorFromHue((byte)hue.SelectedIndex))

@@ -176,10 +176,8 @@ namespace NetworkStateManagement.Screens
 
 			List<global::Influence.BoidInfo> boidInfo = flock.GetBoidInfo();
 
-			foreach(global::Influence.BoidInfo b in boidInfo)
+			foreach(global::Influence.BoidInfo bi in boidInfo)
 			{
-				global::Influence.BoidInfo bi = b;
-
 				// Goes backwards because RemoveAt runs inside the loop. The three parallel lists
 				// are removed together so they stay aligned.
 				for (int j = locations.Count - 1; j >= 0; j--)
@@ -283,7 +281,7 @@ namespace NetworkStateManagement.Screens
 			ShiftBoids(shift);
 
 			// The accumulated shift is used to emit trails and to draw them in unshifted space.
-			totalShift += new Vector2(shift.X, shift.Y);
+			totalShift += shift;
 		}
 
 		private void ShiftBoids(Vector2 shift)

@@ -26,12 +26,10 @@ namespace NetworkStateManagement.Screens
             FCOptions.ResetTime();
             FCOptions.BoidsOvertaken = 0;
             FCOptions.BoidsWon = 0;
-            // The win and loss counters take uint, so a typed zero is used.
-            uint zero = 0;
-            FCOptions.MultiWins = zero;
-            FCOptions.MultiLosses = zero;
-            FCOptions.SingleWins = zero;
-            FCOptions.SingleLosses = zero;
+            FCOptions.MultiWins = 0;
+            FCOptions.MultiLosses = 0;
+            FCOptions.SingleWins = 0;
+            FCOptions.SingleLosses = 0;
             // Only closes this popup; it does not exit the game as the base yes does.
             ExitScreen();
         }

@@ -301,10 +301,9 @@ namespace NetworkStateManagement.Screens
             basicEffect.View = viewMatrix;
             basicEffect.Projection = projectionMatrix;
 
-            List<int[]> hist = _game.history;
             // Cache the smoothed history once. DrawGraph reads it every frame and is sized for the
             // 641×362 graph area.
-            fluffedHistory = FluffHistory(hist, 641, 362);
+            fluffedHistory = FluffHistory(history, 641, 362);
         }
 
         private void BuildGraph(float pct)
@@ -1101,12 +1100,11 @@ namespace NetworkStateManagement.Screens
                     {
                         if (i < _settings.PlayerCount)
                         {
-                            Color boxColor = color2;
-                            DrawPlayerBoxNote(spriteBatch, _smallFont, _settings.IsPlayerControlled(i) ? _settings.teamNames[i] : "Adversary " + _settings.AILevel, boxPos + new Vector2(8.5f, 18.5f), boxColor);
+                            DrawPlayerBoxNote(spriteBatch, _smallFont, _settings.IsPlayerControlled(i) ? _settings.teamNames[i] : "Adversary " + _settings.AILevel, boxPos + new Vector2(8.5f, 18.5f), color2);
                             // GetMax and GetTime take i + 1 because history column 0 is the base
                             // team, so player i is column i + 1.
-                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetMax(i + 1) + "/" + maxTotalBoids, boxPos + new Vector2(18.5f, 42), boxColor);
-                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetTime(i + 1), boxPos + new Vector2(18.5f, 58), boxColor);
+                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetMax(i + 1) + "/" + maxTotalBoids, boxPos + new Vector2(18.5f, 42), color2);
+                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetTime(i + 1), boxPos + new Vector2(18.5f, 58), color2);
                         }
 
                         boxPos.Y += 74;

@@ -155,7 +155,6 @@ namespace NetworkStateManagement.Screens
 
             Color col = Color.White * (TransitionAlpha / 255f);
             Color col2 = (FCOptions.DarkBG ? Color.White : Color.Black) * (float)(TransitionAlpha / 255f);
-            Color shadow = (FCOptions.DarkBG ? Color.White : Color.Black) * ((0.5f)*(1f-TransitionPosition));
 
             
 
@@ -181,7 +180,6 @@ namespace NetworkStateManagement.Screens
             // The instructions are wrapped to 867 px and drawn centred at half line spacing per
             // line.
             string[] lines = TextDrawer.TextDrawer.WrapWord(instructions, ScreenManager.Font, new Rectangle(0, 0, 867, 0)).ToString().Split(TextDrawer.TextDrawer.NewLine);
-            int spacing = ScreenManager.Font.LineSpacing / 4;
 
             foreach (string L in lines)
             {
