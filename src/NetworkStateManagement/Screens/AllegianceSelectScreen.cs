@@ -155,7 +155,7 @@ namespace NetworkStateManagement.Screens
                         // 3 of 12 gives 25. The loop below nudges each non-zero share until it
                         // differs from the earlier ones, so that DetermineRankings can find each
                         // allegiance by value with IndexOf. Zero shares are left equal.
-                        float f = ((float)FCOptions.AllegiancesSeen[i] / (float)t) * 100;
+                        float f = ((float)FCOptions.AllegiancesSeen[i] / t) * 100;
 
                         while (f != 0 && presences.Contains(f)) f += .00001f;
 

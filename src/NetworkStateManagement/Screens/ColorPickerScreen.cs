@@ -219,7 +219,7 @@ namespace NetworkStateManagement.Screens
 
             // Maps the 0-255 index onto six 60-degree sectors: hue 128 gives 128*360/255/60 =
             // 3.01, so sector i = 3 and fraction f = 0.01.
-            float hueTimesSixty = (float)hue * 360.0f / 255.0f / 60f;
+            float hueTimesSixty = hue * 360.0f / 255.0f / 60f;
             int i = (int)(hueTimesSixty);
             float f = hueTimesSixty - i;
             // With saturation and value fixed at 1, p is always 0, so each colour is fully

@@ -600,7 +600,7 @@ namespace NetworkStateManagement.Screens
                 {
                     if (_settings.teamInsignia[i] > 0)
                     {
-                        newPop[_settings.teamInsignia[i] - 1][(int)_settings.teamShips[i]]++;
+                        newPop[_settings.teamInsignia[i] - 1][_settings.teamShips[i]]++;
                     }
                 }
                 FCOptions.TypePopularity = (ulong[][])newPop.Clone();

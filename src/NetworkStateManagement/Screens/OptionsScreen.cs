@@ -267,7 +267,7 @@ namespace NetworkStateManagement.Screens
 
             // PlayerInsignia indexes the 17 textures loaded in LoadContent, so it must stay within
             // 0 to 16.
-            spriteBatch.Draw(allegiances[(int)FCOptions.PlayerInsignia], new Rectangle((int)(saveSlotInfoLocation.X + insigniaOffset.X), (int)(saveSlotInfoLocation.Y + insigniaOffset.Y), 32, 32), FCOptions.PlayerColor);
+            spriteBatch.Draw(allegiances[FCOptions.PlayerInsignia], new Rectangle((int)(saveSlotInfoLocation.X + insigniaOffset.X), (int)(saveSlotInfoLocation.Y + insigniaOffset.Y), 32, 32), FCOptions.PlayerColor);
 
             // An unnamed slot shows only "empty slot". Its statistics and the clear-data entry are
             // drawn only when the slot has a name.

@@ -101,7 +101,7 @@ namespace NetworkStateManagement.Screens
                 for (int i = 0; i < lines.Length; i++)
                 {
                     this.ScreenManager.SpriteBatch.DrawString(this.ScreenManager.SmallFont, lines[i],
-                        centerPosition - new Vector2((float)(width / 2), 0), color);
+                        centerPosition - new Vector2(width / 2, 0), color);
                     centerPosition.Y += this.ScreenManager.SmallFont.LineSpacing / 2;
                 }
                 centerPosition.Y += this.ScreenManager.Font.LineSpacing;

@@ -154,7 +154,7 @@ namespace NetworkStateManagement.Screens
             Vector2 position = new Vector2(533, 94);
 
             Color col = Color.White * (TransitionAlpha / 255f);
-            Color col2 = (FCOptions.DarkBG ? Color.White : Color.Black) * (float)(TransitionAlpha / 255f);
+            Color col2 = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
 
             
 
@@ -187,7 +187,7 @@ namespace NetworkStateManagement.Screens
                      ScreenManager.Font,
                      L,
                      new Vector2(533, 550 + (((counter * ScreenManager.Font.LineSpacing) / 2))),
-                    (FCOptions.DarkBG ? Color.White : Color.Black) * (float)(TransitionAlpha / 255f));
+                    (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f));
                 counter++;
 
             }
