@@ -205,21 +205,21 @@ namespace NetworkStateManagement.Screens
             // both fade.
             for (int i = (int)scrollPosition; i <= scrollPosition + DISPLAY_COUNT && i < icons.Length; i++)
             {
-                float temp = 1;
+                float rowAlpha = 1;
                 if (i == (int)scrollPosition)
                 {
                     // Worked example: at scrollPosition 2.3, row 2 has alpha 0.7 and row 6 has
                     // alpha 0.3.
-                    temp = 1 - (scrollPosition - (int)scrollPosition);
+                    rowAlpha = 1 - (scrollPosition - (int)scrollPosition);
                 }
                 if (i == (int)scrollPosition + DISPLAY_COUNT)
                 {
-                    temp = scrollPosition - (int)scrollPosition;
+                    rowAlpha = scrollPosition - (int)scrollPosition;
                 }
 
                 // Locked achievements are drawn at half alpha, and the transition fade caps the
                 // alpha.
-                DrawCheev(this.ScreenManager.SpriteBatch, i, Math.Min(temp, 1f - TransitionPosition)*((AchievementManager.IsUnlocked((AchievementManager.Achievement)i))?1f:0.5f));
+                DrawCheev(this.ScreenManager.SpriteBatch, i, Math.Min(rowAlpha, 1f - TransitionPosition)*((AchievementManager.IsUnlocked((AchievementManager.Achievement)i))?1f:0.5f));
             }
 
             this.ScreenManager.SpriteBatch.End();

@@ -404,15 +404,15 @@ namespace NetworkStateManagement.Screens
 
 			// Shifts the view by the accumulated world shift while the trails draw, then restores
 			// it.
-			Vector3 stuffToAdd = new Vector3(totalShift, 0);
-			stuffToAdd.X = -stuffToAdd.X;
+			Vector3 viewShift = new Vector3(totalShift, 0);
+			viewShift.X = -viewShift.X;
 
 
-			settings.view.Translation -= stuffToAdd;
+			settings.view.Translation -= viewShift;
 
 			trails.Draw(gameTime);
 
-			settings.view.Translation += stuffToAdd;
+			settings.view.Translation += viewShift;
 
 			ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 			ScreenManager.GraphicsDevice.BlendState = BlendState.AlphaBlend;
