@@ -219,7 +219,7 @@ namespace NetworkStateManagement.Screens
 
             // Maps the 0-255 index onto six 60-degree sectors: hue 128 gives 128*360/255/60 =
             // 3.01, so sector i = 3 and fraction f = 0.01.
-            float hueTimesSixty = (float)hue * 360.0f / 255.0f / 60f;
+            float hueTimesSixty = hue * 360.0f / 255.0f / 60f;
             int i = (int)(hueTimesSixty);
             float f = hueTimesSixty - i;
             // With saturation and value fixed at 1, p is always 0, so each colour is fully
@@ -377,8 +377,7 @@ namespace NetworkStateManagement.Screens
 
             if (IsActive)
             {
-                TimeSpan timeSpan = gameTime.ElapsedGameTime;
-                float elapsed = (float)timeSpan.TotalSeconds;
+                float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                 //if hue selected, check color restrictions
                 if (FCOptions.PlayerColor != GetColorFromHue((byte)hue.SelectedIndex))
@@ -487,13 +486,13 @@ namespace NetworkStateManagement.Screens
         {
             float cutoff_sq = .035f;
             cutoff_sq *= factor;
-            Vector3[] foggybottomlandname = new Vector3[forbiddenColors.Count];
+            Vector3[] takenLabColors = new Vector3[forbiddenColors.Count];
             for (int i = 0; i < forbiddenColors.Count; i++)
             {
-                foggybottomlandname[i] = SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(forbiddenColors[i]));
+                takenLabColors[i] = SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(forbiddenColors[i]));
             }
             for (int i = 0; i < 255; i++) {
-                float distsq = GetMinDistSq(foggybottomlandname, SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(GetColorFromHue((byte)i))), true);
+                float distsq = GetMinDistSq(takenLabColors, SyncGameDataScreen.XYZToLAB(SyncGameDataScreen.RGBToXYZ(GetColorFromHue((byte)i))), true);
                 // A negative distance means the list was empty, so the hue stays enabled.
                 hue.SetActive(i, distsq > cutoff_sq || distsq < 0);
             }

@@ -301,10 +301,9 @@ namespace NetworkStateManagement.Screens
             basicEffect.View = viewMatrix;
             basicEffect.Projection = projectionMatrix;
 
-            List<int[]> hist = _game.history;
             // Cache the smoothed history once. DrawGraph reads it every frame and is sized for the
             // 641×362 graph area.
-            fluffedHistory = FluffHistory(hist, 641, 362);
+            fluffedHistory = FluffHistory(history, 641, 362);
         }
 
         private void BuildGraph(float pct)
@@ -411,8 +410,8 @@ namespace NetworkStateManagement.Screens
                             // The column's top sits at the total of all teams drawn before this
                             // one, plus the unoccupied share. Its height is this team's own share,
                             // plus one pixel so the bands meet without gaps.
-                            Point foo = new Point(x, (int)((cTotal + un) * position.Height / maxTotalBoids));
-                            spriteBatch.Draw(_graphGradient, new Rectangle(foo.X + position.X, foo.Y + position.Y, 1, ((int)(position.Height * fluffedHistory[timestep][teamId] / maxTotalBoids)) + 1), teamId == 0 ? Flock.baseColor : _settings.teamColors[teamId - 1]);
+                            Point columnTop = new Point(x, (int)((cTotal + un) * position.Height / maxTotalBoids));
+                            spriteBatch.Draw(_graphGradient, new Rectangle(columnTop.X + position.X, columnTop.Y + position.Y, 1, ((int)(position.Height * fluffedHistory[timestep][teamId] / maxTotalBoids)) + 1), teamId == 0 ? Flock.baseColor : _settings.teamColors[teamId - 1]);
                         }
                     }
                 }
@@ -601,7 +600,7 @@ namespace NetworkStateManagement.Screens
                 {
                     if (_settings.teamInsignia[i] > 0)
                     {
-                        newPop[_settings.teamInsignia[i] - 1][(int)_settings.teamShips[i]]++;
+                        newPop[_settings.teamInsignia[i] - 1][_settings.teamShips[i]]++;
                     }
                 }
                 FCOptions.TypePopularity = (ulong[][])newPop.Clone();
@@ -988,27 +987,25 @@ namespace NetworkStateManagement.Screens
                         spriteBatch.End();
                         ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
                         ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
-                        Viewport full = ScreenManager.GraphicsDevice.Viewport;
-                        Viewport game = new Viewport();
-                        game.Width = ScreenManager.GraphicsDevice.DisplayMode.Width;
-                        game.Height = ScreenManager.GraphicsDevice.DisplayMode.Height;
-                        ScreenManager.GraphicsDevice.Viewport = game;
-                        // DrawWinnerModel takes (game, full), but the call passes (full, game), so
-                        // its parameter names are the reverse of the viewports given.
-                        DrawWinnerModel(full, game, Flock.core);
+                        Viewport game = ScreenManager.GraphicsDevice.Viewport;
+                        Viewport full = new Viewport();
+                        full.Width = ScreenManager.GraphicsDevice.DisplayMode.Width;
+                        full.Height = ScreenManager.GraphicsDevice.DisplayMode.Height;
+                        ScreenManager.GraphicsDevice.Viewport = full;
+                        DrawWinnerModel(game, full, Flock.core);
                         if (_settings.GetAgility(_winner) > 0)
                         {
-                            DrawWinnerModel(full, game, Flock.agility[_settings.GetAgility(_winner) - 1]);
+                            DrawWinnerModel(game, full, Flock.agility[_settings.GetAgility(_winner) - 1]);
                         }
                         if (_settings.GetResistance(_winner) > 0)
                         {
-                            DrawWinnerModel(full, game, Flock.resistance[_settings.GetResistance(_winner) - 1]);
+                            DrawWinnerModel(game, full, Flock.resistance[_settings.GetResistance(_winner) - 1]);
                         }
                         if (_settings.GetSpeed(_winner) > 0)
                         {
-                            DrawWinnerModel(full, game, Flock.speed[_settings.GetSpeed(_winner) - 1]);
+                            DrawWinnerModel(game, full, Flock.speed[_settings.GetSpeed(_winner) - 1]);
                         }
-                        ScreenManager.GraphicsDevice.Viewport = full;
+                        ScreenManager.GraphicsDevice.Viewport = game;
                         spriteBatch.Begin();
                     }
 
@@ -1103,12 +1100,11 @@ namespace NetworkStateManagement.Screens
                     {
                         if (i < _settings.PlayerCount)
                         {
-                            Color boxColor = color2;
-                            DrawPlayerBoxNote(spriteBatch, _smallFont, _settings.IsPlayerControlled(i) ? _settings.teamNames[i] : "Adversary " + _settings.AILevel, boxPos + new Vector2(8.5f, 18.5f), boxColor);
+                            DrawPlayerBoxNote(spriteBatch, _smallFont, _settings.IsPlayerControlled(i) ? _settings.teamNames[i] : "Adversary " + _settings.AILevel, boxPos + new Vector2(8.5f, 18.5f), color2);
                             // GetMax and GetTime take i + 1 because history column 0 is the base
                             // team, so player i is column i + 1.
-                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetMax(i + 1) + "/" + maxTotalBoids, boxPos + new Vector2(18.5f, 42), boxColor);
-                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetTime(i + 1), boxPos + new Vector2(18.5f, 58), boxColor);
+                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetMax(i + 1) + "/" + maxTotalBoids, boxPos + new Vector2(18.5f, 42), color2);
+                            DrawPlayerBoxNote(spriteBatch, _tinyFont, GetTime(i + 1), boxPos + new Vector2(18.5f, 58), color2);
                         }
 
                         boxPos.Y += 74;

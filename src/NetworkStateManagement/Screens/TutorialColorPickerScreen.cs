@@ -154,8 +154,7 @@ namespace NetworkStateManagement.Screens
             Vector2 position = new Vector2(533, 94);
 
             Color col = Color.White * (TransitionAlpha / 255f);
-            Color col2 = (FCOptions.DarkBG ? Color.White : Color.Black) * (float)(TransitionAlpha / 255f);
-            Color shadow = (FCOptions.DarkBG ? Color.White : Color.Black) * ((0.5f)*(1f-TransitionPosition));
+            Color col2 = (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f);
 
             
 
@@ -173,15 +172,14 @@ namespace NetworkStateManagement.Screens
 
 
 
-            string colorUsed = "Choose your color and voice by clicking on the spectrum above, then click continue.";
+            string instructions = "Choose your color and voice by clicking on the spectrum above, then click continue.";
 
 
             spriteBatch.Draw(FCOptions.DarkBG?wideGridB:wideGrid, new Vector2(0, 500), col);
             int counter = 0;
             // The instructions are wrapped to 867 px and drawn centred at half line spacing per
             // line.
-            string[] lines = TextDrawer.TextDrawer.WrapWord(colorUsed, ScreenManager.Font, new Rectangle(0, 0, 867, 0)).ToString().Split(TextDrawer.TextDrawer.NewLine);
-            int spacing = ScreenManager.Font.LineSpacing / 4;
+            string[] lines = TextDrawer.TextDrawer.WrapWord(instructions, ScreenManager.Font, new Rectangle(0, 0, 867, 0)).ToString().Split(TextDrawer.TextDrawer.NewLine);
 
             foreach (string L in lines)
             {
@@ -189,7 +187,7 @@ namespace NetworkStateManagement.Screens
                      ScreenManager.Font,
                      L,
                      new Vector2(533, 550 + (((counter * ScreenManager.Font.LineSpacing) / 2))),
-                    (FCOptions.DarkBG ? Color.White : Color.Black) * (float)(TransitionAlpha / 255f));
+                    (FCOptions.DarkBG ? Color.White : Color.Black) * (TransitionAlpha / 255f));
                 counter++;
 
             }
